@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace ScriptTools
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // Both settings must be made before the first window is created.
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new List());
+        }
+    }
+}
