@@ -252,6 +252,16 @@ namespace ScriptTools
         public int chunkNumber;
     }
 
+    /// <summary>
+    /// Expression types of a syntax record, as ScriptExpression reads them.
+    /// </summary>
+    public enum syntaxType { SE_FUNCTION_CALL = 8, SE_STRING = 9, SE_SCRIPT_NAME = 10, SE_GLOBAL_REFERENCE = 13 }
+
+    /// <summary>
+    /// The value type codes that syntaxChunk reads itself, as in ScriptValueTypes.Names.
+    /// </summary>
+    public enum valueTypes { BOOL = 5, REAL = 6, STRING = 9 }
+
     public class syntaxChunk
     {
         public int parent;
@@ -289,9 +299,9 @@ namespace ScriptTools
         /// </summary>
         public syntaxChunk(int chunk)
         {
-            entity.Map cur = entity.Maps.map[0];
+            HaloMap.Map cur = HaloMap.Maps.map[0];
             System.IO.BinaryReader br = cur.BR;
-            int offReader = (int)offset.ScriptSyntaxDataStart + (chunk * 20);
+            int offReader = (int)ScriptOffsetInfo.ScriptSyntaxDataStart + (chunk * 20);
             br.BaseStream.Position = offReader;
             chunkNumber = chunk;
             expIndex = br.ReadUInt16();
@@ -355,7 +365,7 @@ namespace ScriptTools
             if (expType == (int)syntaxType.SE_STRING && stringPointer >= 0)
             {
                 scriptString = "";
-                br.BaseStream.Position = offset.ScriptStringTableStart + stringPointer;
+                br.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart + stringPointer;
                 byte temp = 0;
                 // Reads a zero-terminated string one byte per character. Each byte becomes the
                 // char of the same code, 0 to 255.
@@ -368,7 +378,7 @@ namespace ScriptTools
             }
             else if (expType == (int)syntaxType.SE_SCRIPT_NAME)
             {
-                br.BaseStream.Position = offset.ScriptNamesStart + (valueInt * 40);
+                br.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (valueInt * 40);
                 byte temp = 0;
                 do
                 {
@@ -381,8 +391,8 @@ namespace ScriptTools
             {
                 // Positive indexes read from the 40-byte globals table. Otherwise the name comes
                 // from the string table.
-                if (valueInt > 0) br.BaseStream.Position = offset.GlobalsStart + (valueInt * 40);
-                else br.BaseStream.Position = offset.ScriptStringTableStart + stringPointer;
+                if (valueInt > 0) br.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + (valueInt * 40);
+                else br.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart + stringPointer;
                 byte temp = 0;
                 do
                 {

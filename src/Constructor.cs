@@ -82,23 +82,23 @@ namespace ScriptTools
             scriptTree.Nodes.Add("0", "begin");
             scriptTree.Nodes.Add("1", "begin_random");
 
-            for (int i = 0; i < scriptDBInfo.info.Count; i++)
+            for (int i = 0; i < ScriptDatabaseInfo.Entries.Count; i++)
             {
                 if (sort == sortType.id || sort == sortType.alpha)
                 {
                     // The key lookup skips a later entry with an identity already present, keeping
                     // the first.
-                    if (scriptTree.Nodes[scriptDBInfo.info[i].identity.ToString()] == null)
-                        scriptTree.Nodes.Add(scriptDBInfo.info[i].identity.ToString(), scriptDBInfo.info[i].name);
+                    if (scriptTree.Nodes[ScriptDatabaseInfo.Entries[i].Identity.ToString()] == null)
+                        scriptTree.Nodes.Add(ScriptDatabaseInfo.Entries[i].Identity.ToString(), ScriptDatabaseInfo.Entries[i].Name);
                 }
                 else if (sort == sortType.ret)
                 {
                     // In return-type mode commands are grouped under a node keyed by their
                     // return-type number and labelled from valueType.types.
-                    if (scriptTree.Nodes[scriptDBInfo.info[i].returnType.ToString()] == null)
-                        scriptTree.Nodes.Add(scriptDBInfo.info[i].returnType.ToString(), valueType.types[scriptDBInfo.info[i].returnType]);
-                    if (scriptTree.Nodes[scriptDBInfo.info[i].returnType.ToString()].Nodes[scriptDBInfo.info[i].identity.ToString()] == null)
-                        scriptTree.Nodes[scriptDBInfo.info[i].returnType.ToString()].Nodes.Add(scriptDBInfo.info[i].identity.ToString(), scriptDBInfo.info[i].name);
+                    if (scriptTree.Nodes[ScriptDatabaseInfo.Entries[i].ReturnType.ToString()] == null)
+                        scriptTree.Nodes.Add(ScriptDatabaseInfo.Entries[i].ReturnType.ToString(), valueType.types[ScriptDatabaseInfo.Entries[i].ReturnType]);
+                    if (scriptTree.Nodes[ScriptDatabaseInfo.Entries[i].ReturnType.ToString()].Nodes[ScriptDatabaseInfo.Entries[i].Identity.ToString()] == null)
+                        scriptTree.Nodes[ScriptDatabaseInfo.Entries[i].ReturnType.ToString()].Nodes.Add(ScriptDatabaseInfo.Entries[i].Identity.ToString(), ScriptDatabaseInfo.Entries[i].Name);
                 }
             }
 
@@ -111,11 +111,11 @@ namespace ScriptTools
             // Kept so a later compile writes back to the same script.
             scriptNumber = number;
 
-            scriptName s = List.scriptNames[number];
-            scriptType.Text = s.typetext;
-            scriptName.Text = s.name;
+            Script s = ScriptListForm.scripts[number];
+            scriptType.Text = ScriptTypes.Names[s.Type];
+            scriptName.Text = s.Name;
 
-            syntaxChunk syntax = new syntaxChunk(s.chunkNumber);
+            syntaxChunk syntax = new syntaxChunk(s.ChunkNumber);
             ConstructBox constructor = new ConstructBox(2, 1);
             scriptPanel.Controls.Add(constructor);
 
@@ -441,7 +441,7 @@ namespace ScriptTools
                         syntax.valueType = 2;
                         syntax.identity = identity;
                         syntax.scriptString = constructor.Text;
-                        syntax.stringPointer = Plaintext.getStringPointer(constructor.Text);
+                        syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                         break;
                     case -2:        // global
                         syntax.expType = 13;
@@ -449,7 +449,7 @@ namespace ScriptTools
                         syntax.identity = constructor.valueType;
                         syntax.valueHex = selected.hex;
                         syntax.scriptString = constructor.Text;
-                        syntax.stringPointer = Plaintext.getStringPointer(constructor.Text);
+                        syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                         break;
                     case -1:        // value
                         syntax.expType = 9;
@@ -459,7 +459,7 @@ namespace ScriptTools
                         {
                             syntax.valueHex = selected.hex;
                             syntax.scriptString = constructor.Text;
-                            syntax.stringPointer = Plaintext.getStringPointer(constructor.Text);
+                            syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                             // A dropdown value whose text starts with "ai_" is stored as a
                             // parameter (expType 13) rather than a value.
                             if (constructor.Text.StartsWith("ai_"))     // autoconvert ai_ into parameters
@@ -562,7 +562,7 @@ namespace ScriptTools
                                         break;
                                     case (int)ConstructBox.valueTypes._string:
                                         syntax.scriptString = constructor.Text;
-                                        syntax.stringPointer = Plaintext.getStringPointer(constructor.Text);
+                                        syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                                         break;
                                     default:
                                         MessageBox.Show("Invalid entry: " + constructor.Text + '\n' + "Please select from the dropdown");
@@ -596,14 +596,14 @@ namespace ScriptTools
                             // Identities 0 and 1 are the fixed begin and begin_random tree nodes,
                             // which have no scriptDBInfo entry.
                             syntax.scriptString = (constructor.identity == 0) ? "begin" : "begin_random";
-                            syntax.stringPointer = Plaintext.getStringPointer(syntax.scriptString);
+                            syntax.stringPointer = ScriptEditorForm.getStringPointer(syntax.scriptString);
                         }
                         else
                         {
                             // Other calls take their name from scriptDBInfo by scriptNum, not by
                             // identity.
-                            syntax.scriptString = scriptDBInfo.info[constructor.scriptNum].name;
-                            syntax.stringPointer = Plaintext.getStringPointer(syntax.scriptString);
+                            syntax.scriptString = ScriptDatabaseInfo.Entries[constructor.scriptNum].Name;
+                            syntax.stringPointer = ScriptEditorForm.getStringPointer(syntax.scriptString);
                         }
                         break;
                 }
@@ -814,7 +814,7 @@ namespace ScriptTools
         {
             // size[0] is the chunk number the compiled script starts at. All three values are
             // passed back when writing.
-            int[] size = Plaintext.getsize(scriptNumber);
+            int[] size = ScriptEditorForm.getsize(scriptNumber);
 
             // compile has already shown its own message when it returns null.
             scriptInfo compiled = compile(size[0]);
@@ -824,7 +824,7 @@ namespace ScriptTools
                 return;
             }
 
-            Plaintext.writeScript(scriptNumber, size[0], size[1], size[2], compiled);
+            ScriptEditorForm.writeScript(scriptNumber, size[0], size[1], size[2], compiled);
             MessageBox.Show("Compile successful!");
         }
     }

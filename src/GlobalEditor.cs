@@ -27,14 +27,14 @@ namespace ScriptTools
             globalGrid.Rows.Add(List.globals.Length);
             for (int i = 0; i < List.globals.Length; i++)
             {
-                string decompiled = Plaintext.DecompileGlobal(List.globals[i]);
+                string decompiled = ScriptEditorForm.DecompileGlobal(List.globals[i]);
                 int start = decompiled.IndexOf(' ');
                 start = decompiled.IndexOf(' ', start + 1);
                 start = decompiled.IndexOf(' ', start + 1);
                 string value = decompiled.Substring(start + 1, decompiled.Length - start - 2);
                 // Row i stands for List.globals[i], and the edit handler uses the row index as the
                 // record index in the file.
-                globalGrid.Rows[i].SetValues(List.globals[i].name, valueType.types[List.globals[i].type], value);
+                globalGrid.Rows[i].SetValues(List.globals[i].Name, valueType.types[List.globals[i].Type], value);
             }
         }
 
@@ -44,7 +44,7 @@ namespace ScriptTools
 
             cell = globalGrid.Rows[e.RowIndex].Cells[e.ColumnIndex]; //get the cell
 
-            BinaryWriter writer = entity.Maps.map[0].BW;
+            BinaryWriter writer = Maps.map[0].BW;
 
             switch (cell.ColumnIndex)
             {
@@ -54,11 +54,11 @@ namespace ScriptTools
                         name = "";
                     if (name.Length > 32)
                         name = name.Substring(0, 32);
-                    List.globals[cell.RowIndex].name = name;
+                    List.globals[cell.RowIndex].Name = name;
 
                     // Each global record is 0x28 bytes and starts with a 32-byte name. Shorter
                     // names are zero-padded so no characters of the old name remain.
-                    writer.BaseStream.Position = offset.GlobalsStart + cell.RowIndex * 0x28;
+                    writer.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + cell.RowIndex * 0x28;
                     for (int i = 0; i < 32; i++)
                     {
                         if (i >= name.Length)
@@ -70,24 +70,24 @@ namespace ScriptTools
                 case 1:
                     string type = cell.Value as string;
                     int typeint = valueType.typetoint(type);
-                    List.globals[cell.RowIndex].type = typeint;
+                    List.globals[cell.RowIndex].Type = typeint;
 
                     // The type byte sits at 0x20, right after the name.
-                    writer.BaseStream.Position = offset.GlobalsStart + cell.RowIndex * 0x28 + 0x20;
+                    writer.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + cell.RowIndex * 0x28 + 0x20;
                     writer.Write((byte)typeint);
                     break;
                 case 2:
                     // The value is compiled as a full global declaration with the current type and
                     // name, into the global's own syntax chunk.
-                    string input = "(global " + valueType.types[List.globals[cell.RowIndex].type] + " " + List.globals[cell.RowIndex].name + " " + (string)cell.Value + ")";
-                    scriptInfo script = Plaintext.comp(input, List.globals[cell.RowIndex].chunkNumber);
+                    string input = "(global " + valueType.types[List.globals[cell.RowIndex].Type] + " " + List.globals[cell.RowIndex].Name + " " + (string)cell.Value + ")";
+                    scriptInfo script = ScriptEditorForm.comp(input, List.globals[cell.RowIndex].ChunkNumber);
 
                     // If compiling returns null, nothing is written and the file keeps its old
                     // value.
                     if (script != null)
                     {
                         // Syntax data chunks are 0x14 bytes each.
-                        writer.BaseStream.Position = offset.ScriptSyntaxDataStart + List.globals[cell.RowIndex].chunkNumber * 0x14;
+                        writer.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + List.globals[cell.RowIndex].ChunkNumber * 0x14;
                         byte[] output = new byte[script.syntax.Count];
                         script.syntax.CopyTo(output);
                         writer.Write(output);

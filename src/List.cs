@@ -6,15 +6,15 @@ using System.Net;
 using System.Text;
 using System.Windows.Forms;
 
-using entity;
+using HaloMap;
 
 namespace ScriptTools
 {
     public partial class List : Form
     {
         public Map map = null;
-        public static scriptName[] scriptNames;
-        public static Global[] globals;
+        public static Script[] scriptNames;
+        public static ScriptGlobal[] globals;
         public static string[] stringTable;
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace ScriptTools
             this.Text = "Script Tools - " + FileName;
             
             // Find the scenario meta
-            Meta Tag = new Meta();
+            TagMeta Tag = new TagMeta();
             Tag.ReadMetaFromMap(3, index, false);
 
             // A map without a scenario tag here is closed again and nothing is listed.
@@ -68,17 +68,17 @@ namespace ScriptTools
             listScriptNames.Items.Clear();
             BinaryReader returnVar = map.BR;
             returnVar.BaseStream.Position = Tag.offset + 436;
-            offset.ScriptStringTableStart = (int)returnVar.ReadUInt32() - map.SecondaryMagic;
+            ScriptOffsetInfo.ScriptStringTableStart = (int)returnVar.ReadUInt32() - map.SecondaryMagic;
             // The pointer becomes a file offset by subtracting SecondaryMagic. An offset outside
             // the file rejects the map.
-            if (offset.ScriptStringTableStart < 0 || offset.ScriptStringTableStart >= returnVar.BaseStream.Length)
+            if (ScriptOffsetInfo.ScriptStringTableStart < 0 || ScriptOffsetInfo.ScriptStringTableStart >= returnVar.BaseStream.Length)
             {
                 map.CloseMap();
                 Maps.Remove(0);
                 MessageBox.Show("Invalid map!");
                 return;
             }
-            returnVar.BaseStream.Position = offset.ScriptStringTableStart;
+            returnVar.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart;
             string t = "";
             byte l;
             while (returnVar.BaseStream.Position < returnVar.BaseStream.Length)
@@ -94,13 +94,13 @@ namespace ScriptTools
             // Empty pieces between consecutive NULs are kept, so array positions follow the NUL
             // separators.
             stringTable = t.Split(UTF8Encoding.UTF8.GetChars(new byte[]{0}));
-            offset.ScriptStringTableEnd = (int)returnVar.BaseStream.Position - 1;
+            ScriptOffsetInfo.ScriptStringTableEnd = (int)returnVar.BaseStream.Position - 1;
             returnVar.BaseStream.Position = Tag.offset + 440;
             int scriptCount = returnVar.ReadInt32();
-            offset.ScriptNamesStart = returnVar.ReadInt32() - map.SecondaryMagic;
+            ScriptOffsetInfo.ScriptsOffset = returnVar.ReadInt32() - map.SecondaryMagic;
             returnVar.BaseStream.Position = Tag.offset + 448;
             int globalCount = returnVar.ReadInt32();
-            offset.GlobalsStart = returnVar.ReadInt32() - map.SecondaryMagic;
+            ScriptOffsetInfo.GlobalsStart = returnVar.ReadInt32() - map.SecondaryMagic;
             // This rejects negative counts and counts whose 40-byte entries couldn't fit in the
             // whole file, before the arrays are sized from them. For example, 100 entries need
             // 4000 bytes.
@@ -111,19 +111,19 @@ namespace ScriptTools
                 MessageBox.Show("Invalid map!");
                 return;
             }
-            scriptNames = new scriptName[scriptCount];
-            globals = new Global[globalCount];
+            scriptNames = new Script[scriptCount];
+            globals = new ScriptGlobal[globalCount];
 
             // This is the offset to the script syntax node dump
             returnVar.BaseStream.Position = Tag.offset + 0x23c;
-            offset.ScriptSyntaxDataStart = returnVar.ReadInt32() - map.SecondaryMagic;
+            ScriptOffsetInfo.ScriptSyntaxDataStart = returnVar.ReadInt32() - map.SecondaryMagic;
 
             try
             {
-                returnVar.BaseStream.Position = offset.ScriptNamesStart;
+                returnVar.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset;
                 for (int i = 0; i < scriptNames.Length; i++)
                 {
-                    scriptNames[i] = new scriptName { };
+                    scriptNames[i] = new Script { };
                     for (int j = 0; j < 32; j++)
                     {
                         byte temp = returnVar.ReadByte();
@@ -134,15 +134,15 @@ namespace ScriptTools
                             // always ends 32 bytes in.
                             returnVar.BaseStream.Position += 31 - j; break;
                         }
-                        scriptNames[i].name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
+                        scriptNames[i].Name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
                     }
                     // The name plus four 16-bit fields gives 32 + 8 = 40 bytes, the entry size
                     // that entriesFit and the write offsets assume.
-                    scriptNames[i].scriptType = returnVar.ReadInt16();
-                    scriptNames[i].returnType = returnVar.ReadInt16();
-                    scriptNames[i].chunkNumber = returnVar.ReadInt16();
-                    scriptNames[i].expIndex = returnVar.ReadUInt16();
-                    listScriptNames.Items.Add(scriptNames[i].name + " - " + scriptNames[i].typetext);
+                    scriptNames[i].Type = returnVar.ReadInt16();
+                    scriptNames[i].ReturnType = returnVar.ReadInt16();
+                    scriptNames[i].ChunkNumber = returnVar.ReadInt16();
+                    scriptNames[i].ExpressionIndex = returnVar.ReadUInt16();
+                    listScriptNames.Items.Add(scriptNames[i].Name + " - " + ScriptTypes.Names[scriptNames[i].Type]);
                 }
             }
             catch
@@ -155,10 +155,10 @@ namespace ScriptTools
 
             try
             {
-                returnVar.BaseStream.Position = offset.GlobalsStart;
+                returnVar.BaseStream.Position = ScriptOffsetInfo.GlobalsStart;
                 for (int i = 0; i < globals.Length; i++)
                 {
-                    globals[i] = new Global { };
+                    globals[i] = new ScriptGlobal { };
                     for (int j = 0; j < 32; j++)
                     {
                         byte temp = returnVar.ReadByte();
@@ -166,14 +166,14 @@ namespace ScriptTools
                         {
                             returnVar.BaseStream.Position += 31 - j; break;
                         }
-                        globals[i].name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
+                        globals[i].Name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
                     }
                     // The global layout is also 40 bytes; the second 16-bit field is read only to
                     // keep the stream aligned.
-                    globals[i].type = returnVar.ReadInt16();
+                    globals[i].Type = returnVar.ReadInt16();
                     returnVar.ReadInt16(); //unused
-                    globals[i].chunkNumber = returnVar.ReadInt16();
-                    globals[i].expIndex = returnVar.ReadUInt16();
+                    globals[i].ChunkNumber = returnVar.ReadInt16();
+                    globals[i].ExpressionIndex = returnVar.ReadUInt16();
                 }
             }
             catch { }
@@ -202,11 +202,11 @@ namespace ScriptTools
             ListBox b = (ListBox)sender;
             if (b.SelectedIndex < 0) return;
             contextMenuStrip1.Show((Control)sender, e.X, e.Y);
-            scriptName s = scriptNames[b.SelectedIndex];
+            Script s = scriptNames[b.SelectedIndex];
             // This checks the item for the script's type. A type outside the six items leaves all
             // of them unchecked.
-            if (s.scriptType >= 0 && s.scriptType < typeToolStripMenuItem.DropDownItems.Count)
-                ((ToolStripMenuItem)typeToolStripMenuItem.DropDownItems[s.scriptType]).Checked = true;
+            if (s.Type >= 0 && s.Type < typeToolStripMenuItem.DropDownItems.Count)
+                ((ToolStripMenuItem)typeToolStripMenuItem.DropDownItems[s.Type]).Checked = true;
         }
 
         private void contextMenuStrip1_Closed(object sender, ToolStripDropDownClosedEventArgs e)
@@ -218,7 +218,7 @@ namespace ScriptTools
         private void decompileSelected(object sender, EventArgs e)
         {
             if (listScriptNames.SelectedIndex < 0) return;
-            Plaintext p = new Plaintext();
+            ScriptEditorForm p = new ScriptEditorForm();
             p.Show();
             p.decompile(scriptNames[listScriptNames.SelectedIndex]);
             p.scriptNum = listScriptNames.SelectedIndex;
@@ -233,11 +233,11 @@ namespace ScriptTools
             StreamWriter sw = File.CreateText(saveFileDialog1.FileName);
 
             // Output is all globals, a blank gap, then each script followed by a line break.
-            foreach (Global g in globals) sw.WriteLine(Plaintext.DecompileGlobal(g));
+            foreach (ScriptGlobal g in globals) sw.WriteLine(ScriptEditorForm.DecompileGlobal(g));
             sw.WriteLine("\r\n");
-            foreach (scriptName s in scriptNames)
+            foreach (Script s in scriptNames)
             {
-                sw.WriteLine(Plaintext.Decompile(s));
+                sw.WriteLine(ScriptEditorForm.Decompile(s));
                 sw.Write("\r\n");
             }
             dbinfo.print();
@@ -317,7 +317,7 @@ namespace ScriptTools
         private void plaintextCompile(object sender, EventArgs e)
         {
             if (listScriptNames.SelectedIndex < 0) return;
-            Plaintext p = new Plaintext();
+            ScriptEditorForm p = new ScriptEditorForm();
             p.Show();
             p.scriptNum = listScriptNames.SelectedIndex;
         }
@@ -335,8 +335,8 @@ namespace ScriptTools
             int cstart = 0, cpos = 0, expCount = 4;
             List<scriptInfo> scriptNames = new List<scriptInfo> { };
             List<scriptInfo> globals = new List<scriptInfo> { };
-            scriptName[] oldscripts = List.scriptNames;
-            Global[] oldglobals = List.globals;
+            Script[] oldscripts = List.scriptNames;
+            ScriptGlobal[] oldglobals = List.globals;
             while (true)
             {
                 string line = "";
@@ -355,7 +355,7 @@ namespace ScriptTools
                 }
                 line = source.Substring(cpos, cstart - cpos + 1);
 
-                scriptInfo s = Plaintext.comp(line, expCount);
+                scriptInfo s = ScriptEditorForm.comp(line, expCount);
                 if (s == null)
                 {
                     List.scriptNames = oldscripts;
@@ -405,36 +405,36 @@ namespace ScriptTools
                 // Stepping back four nodes places the four filler nodes just before the entry's
                 // chunk, so its syntax data starts exactly at chunkNumber. For chunkNumber 10,
                 // nodes 6 to 9 get filler and the data starts 200 bytes into the syntax area.
-                int cn = List.globals[i].chunkNumber - 4;
-                bw.BaseStream.Position = offset.ScriptSyntaxDataStart + cn * 20;
+                int cn = List.globals[i].ChunkNumber - 4;
+                bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + cn * 20;
                 for (int k = 0; k < 4; k++) bw.Write(hx);
                 byte[] dat = new byte[globals[i].syntax.Count];
                 globals[i].syntax.CopyTo(dat);
                 bw.Write(dat);
                 // This is the node index just past this entry's data. lastSpot keeps the highest
                 // one, so the tail clearing below starts after all written data.
-                int currentSpot = (int)(bw.BaseStream.Position - offset.ScriptSyntaxDataStart) / 20;
+                int currentSpot = (int)(bw.BaseStream.Position - ScriptOffsetInfo.ScriptSyntaxDataStart) / 20;
                 if (currentSpot > lastSpot)
                     lastSpot = currentSpot;
-                bw.BaseStream.Position = offset.GlobalsStart + i * 40;
+                bw.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + i * 40;
                 bw.Write(globals[i].header);
             }
             for (int i = 0; i < scriptNames.Count; i++)
             {
-                int cn = List.scriptNames[i].chunkNumber - 4;
-                bw.BaseStream.Position = offset.ScriptSyntaxDataStart + cn * 20;
+                int cn = List.scriptNames[i].ChunkNumber - 4;
+                bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + cn * 20;
                 for (int k = 0; k < 4; k++) bw.Write(hx);
                 byte[] dat = new byte[scriptNames[i].syntax.Count];
                 scriptNames[i].syntax.CopyTo(dat);
                 bw.Write(dat);
-                int currentSpot = (int)(bw.BaseStream.Position - offset.ScriptSyntaxDataStart) / 20;
+                int currentSpot = (int)(bw.BaseStream.Position - ScriptOffsetInfo.ScriptSyntaxDataStart) / 20;
                 if (currentSpot > lastSpot)
                     lastSpot = currentSpot;
-                bw.BaseStream.Position = offset.ScriptNamesStart + i * 40;
+                bw.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + i * 40;
                 bw.Write(scriptNames[i].header);
             }
-            BinaryReader br = entity.Maps.map[0].BR;
-            Meta m = new entity.Meta();
+            BinaryReader br = Maps.map[0].BR;
+            TagMeta m = new TagMeta();
             m.ReadMetaFromMap(3, 0, false);
             br.BaseStream.Position = m.offset + 568;
             int maxChunk = br.ReadInt32();
@@ -442,7 +442,7 @@ namespace ScriptTools
             // is overwritten with filler, so nodes left from longer old code don't remain.
             for (int i = lastSpot; i < maxChunk; i++)
             {
-                bw.BaseStream.Position = offset.ScriptSyntaxDataStart + i * 20;
+                bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + i * 20;
                 bw.Write(hx);
             }
         }
@@ -469,13 +469,13 @@ namespace ScriptTools
                     break;
                 }
             }
-            scriptNames[listScriptNames.SelectedIndex].scriptType = newType;
-            BinaryWriter bw = entity.Maps.map[0].BW;
+            scriptNames[listScriptNames.SelectedIndex].Type = newType;
+            BinaryWriter bw = Maps.map[0].BW;
             // Adding 32 skips the name field to reach the script type. Only the low byte of the
             // 16-bit type is written; values 0 to 5 fit in it.
-            bw.BaseStream.Position = offset.ScriptNamesStart + listScriptNames.SelectedIndex * 40 + 32;
+            bw.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + listScriptNames.SelectedIndex * 40 + 32;
             bw.Write((byte)newType);
-            listScriptNames.Items[listScriptNames.SelectedIndex] = scriptNames[listScriptNames.SelectedIndex].name + " - " + scriptType.types[newType];
+            listScriptNames.Items[listScriptNames.SelectedIndex] = scriptNames[listScriptNames.SelectedIndex].Name + " - " + scriptType.types[newType];
         }
 
         private void constructorToolStripMenuItem4_Click(object sender, EventArgs e)
@@ -519,7 +519,7 @@ namespace ScriptTools
             // Sorting copies out and back into the same static array, so list positions stay equal
             // to array positions. The handlers that index scriptNames by SelectedIndex rely on
             // this. List.Sort is not stable, so entries with equal chunk numbers may change order.
-            List<scriptName> l = new List<scriptName> { };
+            List<Script> l = new List<Script> { };
             for (int i = 0; i < scriptNames.Length; i++) l.Add(scriptNames[i]);
             l.Sort(new scriptSorter());
             l.CopyTo(scriptNames);
@@ -530,7 +530,7 @@ namespace ScriptTools
         {
             this.listScriptNames.Items.Clear();
         for (int i = 0; i < scriptNames.Length; i++)
-            this.listScriptNames.Items.Add(List.scriptNames[i].name + " - " + List.scriptNames[i].typetext);
+            this.listScriptNames.Items.Add(List.scriptNames[i].Name + " - " + ScriptTypes.Names[List.scriptNames[i].Type]);
         }
 
         /// <summary>
@@ -538,24 +538,24 @@ namespace ScriptTools
         /// by name reversed. Names compare culture-sensitively, and a null name sorts before any
         /// string.
         /// </summary>
-        public class scriptSorter : IComparer<scriptName>
+        public class scriptSorter : IComparer<Script>
         {
-            public int Compare(scriptName x, scriptName y)
+            public int Compare(Script x, Script y)
             {
                 switch (sortType)
                 {
                     case 0:
-                        if (x.chunkNumber > y.chunkNumber) return 1;
-                        if (x.chunkNumber < y.chunkNumber) return -1;
+                        if (x.ChunkNumber > y.ChunkNumber) return 1;
+                        if (x.ChunkNumber < y.ChunkNumber) return -1;
                         return 0;
                     case 1:
-                        if (x.chunkNumber < y.chunkNumber) return 1;
-                        if (x.chunkNumber > y.chunkNumber) return -1;
+                        if (x.ChunkNumber < y.ChunkNumber) return 1;
+                        if (x.ChunkNumber > y.ChunkNumber) return -1;
                         return 0;
                     case 2: 
-                        return string.Compare(x.name, y.name);
+                        return string.Compare(x.Name, y.Name);
                     case 3:
-                        return -string.Compare(x.name, y.name);
+                        return -string.Compare(x.Name, y.Name);
                     default:
                         return 0;
                 }

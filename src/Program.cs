@@ -15,7 +15,7 @@ namespace ScriptTools
             // Both settings must be made before the first window is created.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new List());
+            Application.Run(new ScriptListForm());
         }
     }
 }

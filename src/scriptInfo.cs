@@ -3,10 +3,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using entity;
+using HaloMap;
 
 namespace ScriptTools
 {
+    /// <summary>
+    /// Whether a compiled block is a script or a global.
+    /// </summary>
+    public enum type { Script, Global }
+
     /// <summary>
     /// Holds one script's data: the syntax bytes, a 40-byte header, and its script or global entry.
     /// </summary>
@@ -15,8 +20,8 @@ namespace ScriptTools
         public List<Byte> syntax;
         public byte[] header;
         public type type;
-        public scriptName sinfo;
-        public Global ginfo;
+        public Script sinfo;
+        public ScriptGlobal ginfo;
 
         public scriptInfo()
         {
@@ -34,7 +39,7 @@ namespace ScriptTools
     {
         /// <summary>
         /// -1 means an empty slot. -2 and -3 mean a global or script reference. 0 and 1 are begin
-        /// and begin_random. 2 and up are command identities looked up in scriptDBInfo.info.
+        /// and begin_random. 2 and up are command identities looked up in ScriptDatabaseInfo.Entries.
         /// </summary>
         public int identity;
         public int scriptNum;
@@ -47,6 +52,11 @@ namespace ScriptTools
         private int indentation;
         private int lineNum;
         public bool followed;
+
+        /// <summary>
+        /// The value type codes that the constructor handles itself, as in ScriptValueTypes.Names.
+        /// </summary>
+        public enum valueTypes { _void = 4, _boolean = 5, _real = 6, _short = 7, _long = 8, _string = 9, _aitype = 19, _secondaryaitype = 31 }
 
         /// <summary>
         /// The box sits one indent step to the right of its parentheses, so both can share a row.
@@ -140,7 +150,7 @@ namespace ScriptTools
                 }
                 else
                 {
-                    newText = scriptDBInfo.info[scriptNum].name;
+                    newText = ScriptDatabaseInfo.Entries[scriptNum].Name;
                 }
                 Items.Clear();
                 newText += " - " + ScriptTools.valueType.types[newType];
@@ -177,7 +187,7 @@ namespace ScriptTools
             Items.Clear();
             DropDownStyle = ComboBoxStyle.DropDown;
             Map map = Maps.map[0];
-            Meta meta = new Meta();
+            TagMeta meta = new TagMeta();
             BinaryReader br = map.BR;
 
             // Types 0 to 3 get no placeholder text, so an untyped blank keeps its current text.
@@ -187,26 +197,26 @@ namespace ScriptTools
                 //==============Global=================
             if (type == -2)
             {
-                for (int i = 0; i < List.globals.Length; i++)
+                for (int i = 0; i < ScriptListForm.globals.Length; i++)
                 {
                     // A valueType of 0 shows every global; otherwise only globals of the matching
                     // type are shown.
-                    if (this.valueType == 0 || this.valueType == List.globals[i].type)
-                        Items.Add(new dropdownValue(List.globals[i].name, i));
+                    if (this.valueType == 0 || this.valueType == ScriptListForm.globals[i].Type)
+                        Items.Add(new dropdownValue(ScriptListForm.globals[i].Name, i));
                 }
             }
                 //==============Script=================
             else if (type == -3)
             {
-                for (int i = 0; i < List.scriptNames.Length; i++)
+                for (int i = 0; i < ScriptListForm.scripts.Length; i++)
                 {
                     // Only scripts of scriptType 3 can be referenced here, and they are filtered
                     // by return type unless valueType is 0.
-                    if (List.scriptNames[i].scriptType == 3)
+                    if (ScriptListForm.scripts[i].Type == 3)
                     {
                         if (this.valueType == 0 ||
-                            List.scriptNames[i].returnType == this.valueType)
-                            Items.Add(new dropdownValue(List.scriptNames[i].name, i));
+                            ScriptListForm.scripts[i].ReturnType == this.valueType)
+                            Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, i));
                     }
                 }
             }
@@ -418,18 +428,18 @@ namespace ScriptTools
                 //==============String ID=================
             else if (type == 9)
             {
-                for (int i = 0; i < List.stringTable.Length; i++)
-                    Items.Add(new dropdownValue(List.stringTable[i]));
+                for (int i = 0; i < ScriptListForm.stringTable.Length; i++)
+                    Items.Add(new dropdownValue(ScriptListForm.stringTable[i]));
             }
                 //==============Script=================
             else if (type == 10 || type == 21)
             {
-                for (int i = 0; i < List.scriptNames.Length; i++)
+                for (int i = 0; i < ScriptListForm.scripts.Length; i++)
                 {
-                    if (type == 21 && List.scriptNames[i].scriptType == 5 ||
-                        type == 10 && (List.scriptNames[i].scriptType == 1 ||
-                        List.scriptNames[i].scriptType == 3))
-                        Items.Add(new dropdownValue(List.scriptNames[i].name, i));
+                    if (type == 21 && ScriptListForm.scripts[i].Type == 5 ||
+                        type == 10 && (ScriptListForm.scripts[i].Type == 1 ||
+                        ScriptListForm.scripts[i].Type == 3))
+                        Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, i));
                 }
             }
                 //==============String ID=================
@@ -708,10 +718,10 @@ namespace ScriptTools
                     // overloads. When scriptNum was kept by the re-add branch, the search starts
                     // after it, which moves to the next overload. Otherwise it finds the first
                     // entry with this identity.
-                    if (scriptDBInfo.info[saveScriptNum + 1].identity != identity)
+                    if (ScriptDatabaseInfo.Entries[saveScriptNum + 1].Identity != identity)
                         saveScriptNum = -1;
-                    for (int i = scriptNum + 1; i < scriptDBInfo.info.Count; i++)
-                        if (scriptDBInfo.info[i].identity == identity)
+                    for (int i = scriptNum + 1; i < ScriptDatabaseInfo.Entries.Count; i++)
+                        if (ScriptDatabaseInfo.Entries[i].Identity == identity)
                         {
                             saveScriptNum = i;
                             break;
@@ -719,16 +729,16 @@ namespace ScriptTools
                     scriptNum = saveScriptNum;
                         //if the command return type doesn't match the specified
                     if (((Constructor)this.Parent.Parent.Parent.Parent).toDecompile < 0 &&
-                        (this.valueType > 4) && (this.valueType != scriptDBInfo.info[saveScriptNum].returnType))
+                        (this.valueType > 4) && (this.valueType != ScriptDatabaseInfo.Entries[saveScriptNum].ReturnType))
                     {
                             //try to find a different command with the correct return value
                         int match = saveScriptNum;
                         // The search stops at the first entry with a different identity, so only
                         // this command's overloads are tried.
-                        for (int i = saveScriptNum; i < scriptDBInfo.info.Count; i++)
+                        for (int i = saveScriptNum; i < ScriptDatabaseInfo.Entries.Count; i++)
                         {
-                            if (scriptDBInfo.info[i].identity != identity) break;
-                            if (scriptDBInfo.info[i].returnType == this.valueType)
+                            if (ScriptDatabaseInfo.Entries[i].Identity != identity) break;
+                            if (ScriptDatabaseInfo.Entries[i].ReturnType == this.valueType)
                             {
                                 match = i; break;
                             }
@@ -749,10 +759,10 @@ namespace ScriptTools
                     }
                     // A slot with no fixed type takes on the command's return type.
                     if (this.valueType < 5)
-                        this.valueType = scriptDBInfo.info[saveScriptNum].returnType;
+                        this.valueType = ScriptDatabaseInfo.Entries[saveScriptNum].ReturnType;
 
-                    paramCount = (scriptDBInfo.info[saveScriptNum]).parameters.Count;
-                    name = (scriptDBInfo.info[saveScriptNum]).name + " - " + ScriptTools.valueType.types[this.valueType];
+                    paramCount = (ScriptDatabaseInfo.Entries[saveScriptNum]).Parameters.Count;
+                    name = (ScriptDatabaseInfo.Entries[saveScriptNum]).Name + " - " + ScriptTools.valueType.types[this.valueType];
                 }
                     //create ( and )
                 this.openP = new Label();
@@ -793,7 +803,7 @@ namespace ScriptTools
                     if (identity < 2)
                         parameter.loadValues(4);
                     else
-                        parameter.loadValues(scriptDBInfo.info[saveScriptNum].parameters[i]);
+                        parameter.loadValues(ScriptDatabaseInfo.Entries[saveScriptNum].Parameters[i]);
                     // Parameters are chained in order: the first becomes child, and each later one
                     // becomes the previous one's sibling.
                     if (oldParam == null)
@@ -872,7 +882,7 @@ namespace ScriptTools
                     int ls = lastParam.scriptNum;
                     // This walks the parent's parameter chain to find this slot's position and its
                     // declared type.
-                    for (int i = 0; i < scriptDBInfo.info[ls].parameters.Count; i++)
+                    for (int i = 0; i < ScriptDatabaseInfo.Entries[ls].Parameters.Count; i++)
                     {
                         if (i == 0)
                             oldParam = lastParam.child;
@@ -883,7 +893,7 @@ namespace ScriptTools
                                 //if it's empty, make it the blank parameter type
                             if (identity == -1)
                             {
-                                loadValues(scriptDBInfo.info[ls].parameters[i]);
+                                loadValues(ScriptDatabaseInfo.Entries[ls].Parameters[i]);
                                 break;
                             }
                                 //otherwise it should be a script - make it the parameter type
@@ -892,9 +902,9 @@ namespace ScriptTools
                                 // loadValues overwrites valueType with the reference kind, so the
                                 // parameter type is set before the call (for filtering) and again
                                 // after it.
-                                this.valueType = scriptDBInfo.info[ls].parameters[i];
+                                this.valueType = ScriptDatabaseInfo.Entries[ls].Parameters[i];
                                 this.loadValues(identity);
-                                this.valueType = scriptDBInfo.info[ls].parameters[i];
+                                this.valueType = ScriptDatabaseInfo.Entries[ls].Parameters[i];
                                 break;
                             }
                         }
@@ -951,7 +961,7 @@ namespace ScriptTools
                     // Keeping s when the next entry shares the identity makes the following
                     // makeCommand pick the next overload. Past the last overload, scriptNum is
                     // reset to -1, so the search starts again from the first one.
-                    if (scriptDBInfo.info[s + 1].identity == identity)
+                    if (ScriptDatabaseInfo.Entries[s + 1].Identity == identity)
                         this.scriptNum = s;
                     else
                         this.scriptNum = -1;

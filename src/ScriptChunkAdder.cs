@@ -1,0 +1,9 @@
+namespace ScriptTools
+{
+    public static class ScriptChunkAdder
+    {
+        public static void CreateScript(type kind, string name, int highestChunk)
+        {
+        }
+    }
+}
