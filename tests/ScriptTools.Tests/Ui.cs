@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using HaloMap;
+using ScriptTools;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the program's windows as a user does: menu clicks on a real ScriptListForm, with every
+/// file dialog answered by the next queued path and every message box read and closed.
+/// </summary>
+public static class Ui
+{
+    public static List<string> Messages = new List<string>();
+    static Queue<string> paths = new Queue<string>();
+
+    public static void Run(Action action, params string[] answers)
+    {
+        foreach (string a in answers) paths.Enqueue(a);
+        var timer = new Timer { Interval = 50 };
+        timer.Tick += Answer;
+        timer.Start();
+        try { action(); Application.DoEvents(); }
+        finally { timer.Stop(); timer.Dispose(); }
+    }
+
+    /// <summary>Raises the item's Click, as a click on the open menu does.</summary>
+    public static void Click(ToolStripItem item, params string[] answers) =>
+        Run(() => typeof(ToolStripItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty }), answers);
+
+    static void Answer(object sender, EventArgs e)
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+        {
+            if (f.GetType().Name == "MessageBoxForm")
+            {
+                Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
+                f.Close();
+            }
+            else if (f.GetType().Name == "DialogForm" && paths.Count > 0)
+            {
+                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths.Dequeue();
+                f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+            }
+        }
+    }
+
+    public static T Field<T>(object form, string name) =>
+        (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+
+    /// <summary>A main window with the test map open, as File > Open leaves it.</summary>
+    public static ScriptListForm Open(string path)
+    {
+        while (Maps.map.Count > 0) { Maps.map[0].CloseMap(); Maps.map.RemoveAt(0); }
+        Messages.Clear();
+        // The program reads and writes db.txt beside the running exe, which is the test host here.
+        string db = System.IO.Path.Combine(Application.StartupPath, "db.txt");
+        if (!System.IO.File.Exists(db))
+            System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db.txt"), db);
+        var form = new ScriptListForm();
+        form.Show();
+        Click(Field<ToolStripMenuItem>(form, "openToolStripMenuItem"), path);
+        return form;
+    }
+
+    public static string[] Rows(ScriptListForm form) =>
+        Field<ListBox>(form, "listScriptNames").Items.Cast<object>().Select(o => o.ToString()).ToArray();
+}
