@@ -115,7 +115,7 @@ namespace ScriptTools
         /// </summary>
         public static void Save(FileInfo file)
         {
-            using (StreamWriter writer = file.Exists ? new StreamWriter(file.OpenWrite()) : file.CreateText() )
+            using (StreamWriter writer = file.CreateText())
             {
                 for (int i = 0; i < Strings.Count; i++)
                 {

@@ -55,7 +55,7 @@ namespace ScriptTools
         {
             // Sorts Entries in place, so later readers of the list see the sorted order.
             Entries.Sort(new ScriptDatabaseInfoComparer());
-            using (StreamWriter writer = file.Exists ? new StreamWriter(file.OpenWrite()) : file.CreateText())
+            using (StreamWriter writer = file.CreateText())
             {
                 for (int i = 0; i < Entries.Count; i++)
                 {

@@ -237,7 +237,7 @@ namespace ScriptTools
             {
                 dbfinfo.Delete();
             }
-            ScriptDatabase.Save(dbfinfo);
+            ScriptDatabase.Save(new FileInfo(Path.Combine(Application.StartupPath, "log.txt")));
             ScriptDatabaseInfo.Save(dbfinfo);
         }
 
@@ -1312,7 +1312,7 @@ namespace ScriptTools
 						}
 						else
 						{
-							BR.BaseStream.Position = dumby.offset + 76;
+							BR.BaseStream.Position = dumby.offset + 72;
 							int count = BR.ReadInt32();
 							BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 							for (int i = 0; i < count; i++)
@@ -1602,11 +1602,14 @@ namespace ScriptTools
             }
             BW.Write((byte)0);
 
+            // The table ends with the empty piece after the last NUL; the new string goes before
+            // it, so the sum of lengths still gives each string's offset.
             string[] oldTable = ScriptListForm.stringTable;
             ScriptListForm.stringTable = new string[oldTable.Length + 1];
             oldTable.CopyTo(ScriptListForm.stringTable, 0);
-            ScriptListForm.stringTable[oldTable.Length] = str;
-            return offset - 2;
+            ScriptListForm.stringTable[oldTable.Length - 1] = str;
+            ScriptListForm.stringTable[oldTable.Length] = "";
+            return offset - 1;
         }
 
 		public static void writeScript(int scriptNum, int lowestNumber, int highestNumber, int sizepadding, scriptInfo info)

@@ -252,14 +252,14 @@ namespace ScriptTools
                 ws.Write("\r\n");
             }
 
-            // db.txt is deleted and then saved again from both databases, so it matches what is in
-            // memory after this export.
+            // db.txt is deleted and then saved again from the signatures, so it matches what is in
+            // memory after this export; the values go to log.txt.
             FileInfo fi = new FileInfo(Path.Combine(Application.StartupPath, "db.txt"));
 
             if (fi.Exists)
                 fi.Delete();
 
-            ScriptDatabase.Save(fi);
+            ScriptDatabase.Save(new FileInfo(Path.Combine(Application.StartupPath, "log.txt")));
             ScriptDatabaseInfo.Save(fi);
 
             ws.Close();

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using HaloMap;
+using ScriptTools;
+using Xunit;
+
+public class ScriptJobTests
+{
+    static T Item<T>(object form, string name) => Ui.Field<T>(form, name);
+
+    static string Select(ScriptListForm form, int row, string menu)
+    {
+        Item<ListBox>(form, "listScriptNames").SelectedIndex = row;
+        Ui.Click(Item<ToolStripMenuItem>(form, menu));
+        var editor = Application.OpenForms.OfType<ScriptEditorForm>().Last();
+        return Item<TextBox>(editor, "textBox1").Text;
+    }
+
+    static string Decompile(ScriptListForm form, int row)
+    {
+        string text = Select(form, row, "plaintextToolStripMenuItem");
+        Application.OpenForms.OfType<ScriptEditorForm>().Last().Close();
+        return text;
+    }
+
+    static void Compile(ScriptListForm form, int row, string text)
+    {
+        Select(form, row, "plaintextToolStripMenuItem1");
+        var editor = Application.OpenForms.OfType<ScriptEditorForm>().Last();
+        Item<TextBox>(editor, "textBox1").Text = text;
+        Ui.Click(Item<ToolStripMenuItem>(editor, "compileToolStripMenuItem"));
+        editor.Close();
+    }
+
+    static string DecompileAll(ScriptListForm form)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+        Ui.Click(Item<ToolStripMenuItem>(form, "decompileAllToolStripMenuItem"), path);
+        return File.ReadAllText(path);
+    }
+
+    static string Main(string body) => "(script startup main \r\n  (begin \r\n   " + body + "\r\n  )\r\n)";
+
+    [Fact]
+    public void DecompilePlaintextShowsTheScriptAndSavesItsSignatures()
+    {
+        string dbPath = Path.Combine(Application.StartupPath, "db.txt");
+        File.WriteAllText(dbPath, "100\tvoid\tobject_destroy\t\tobject_list\n" + new string('x', 400) + "\n");
+        var form = Ui.Open(TestMap.Build());
+        Assert.Equal(Main("(print \"hello\") \r\n   (sleep g_count)"), Decompile(form, 0));
+        string db = File.ReadAllText(dbPath);
+        Assert.Contains("22\tvoid\tsleep\t\tshort", db);
+        Assert.Contains("55\tvoid\tprint\t\tstring", db);
+        Assert.Contains("100\tvoid\tobject_destroy\t\tobject_list", db);
+        Assert.DoesNotContain("xxx", db);
+        Assert.True(File.Exists(Path.Combine(Application.StartupPath, "log.txt")));
+
+        // An object name compiles to its index in the object-name block (count at scnr+72).
+        Compile(form, 0, Main("(object_destroy door)"));
+        int value = ScriptOffsetInfo.ScriptSyntaxDataStart + (ScriptListForm.scripts[0].ChunkNumber + 4) * 20 + 16;
+        Maps.map[0].BR.BaseStream.Position = value;
+        Assert.Equal(1, Maps.map[0].BR.ReadInt16());
+        form.Close();
+    }
+
+    [Fact]
+    public void CompilePlaintextGrowsAndShrinksAScriptAndMovesTheTreesAfterIt()
+    {
+        string path = TestMap.Build();
+        var form = Ui.Open(path);
+        string helper = Decompile(form, 1), global = ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]);
+        Compile(form, 0, Decompile(form, 0));
+        Assert.Equal(File.ReadAllBytes(path).Length, new FileInfo(path).Length);
+        string longer = Main("(print \"hello\") \r\n   (print \"new text\") \r\n   (print \"new text\") \r\n   (sleep g_count)");
+        Compile(form, 0, longer);
+        Assert.Equal("Script Compiled!", Ui.Messages.Last());
+        Assert.Equal(longer, Decompile(form, 0));
+        Assert.Equal(helper, Decompile(form, 1));
+        Assert.Equal(global, ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]));
+
+        string shorter = Main("(sleep 4)");
+        Compile(form, 0, shorter);
+        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
+        form = Ui.Open(path);
+        Assert.Equal(shorter, Decompile(form, 0));
+        Assert.Equal(helper, Decompile(form, 1));
+        Assert.Equal(new[] { 0, 0 }, new[] { ScriptEditorForm.getsize(0)[0] - ScriptListForm.scripts[0].ChunkNumber, ScriptEditorForm.getsize(0)[1] - ScriptEditorForm.getsize(0)[0] - 4 });
+        form.Close();
+    }
+
+    [Fact]
+    public void CompilePlaintextRefusesBadTextAndWritesNothing()
+    {
+        string path = TestMap.Build();
+        var form = Ui.Open(path);
+        string before = DecompileAll(form);
+        Compile(form, 0, "(global short g_count 6)");
+        Compile(form, 0, Main("(frobnicate 1)"));
+        Compile(form, 0, "(macro startup main (begin (sleep 1)))");
+        Assert.Equal(new[] { "Don't compile globals here!", "Unknown Script:\nfrobnicate", "Error!  Invalid header!" }, Ui.Messages.ToArray());
+        Assert.Equal(before, DecompileAll(form));
+        form.Close();
+    }
+
+    [Fact]
+    public void DecompileAllThenCompileAllGivesBackTheSameMap()
+    {
+        string path = TestMap.Build();
+        byte[] original = File.ReadAllBytes(path);
+        var form = Ui.Open(path);
+        string all = DecompileAll(form);
+        string nl = Environment.NewLine;
+        Assert.Equal("(global short g_count 5)" + nl + "\r\n" + nl + Main("(print \"hello\") \r\n   (sleep g_count)") + nl + "\r\n", all.Substring(0, all.IndexOf("(script static")));
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, all);
+        Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
+        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
+        Assert.Equal(original, File.ReadAllBytes(path));
+
+        File.WriteAllText(file, all + "(script startup extra (begin (sleep 1)))");
+        form = Ui.Open(path);
+        Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
+        Assert.Equal("Add more script chunks!", Ui.Messages.Single());
+        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
+        Assert.Equal(original, File.ReadAllBytes(path));
+    }
+
+    [Fact]
+    public void GlobalsGridWritesNamesTypesAndValues()
+    {
+        string path = TestMap.Build();
+        var form = Ui.Open(path);
+        Ui.Click(Item<ToolStripMenuItem>(form, "globalsToolStripMenuItem"));
+        var editor = Application.OpenForms.OfType<ScriptGlobalEditorForm>().Last();
+        var grid = Item<DataGridView>(editor, "globalGrid");
+        Assert.Equal(new object[] { "g_count", "short", "5" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+        var edit = typeof(ScriptGlobalEditorForm).GetMethod("globalGrid_CellEndEdit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Action<int, string> set = (column, value) => { grid.Rows[0].Cells[column].Value = value; Ui.Run(() => edit.Invoke(editor, new object[] { grid, new DataGridViewCellEventArgs(column, 0) })); };
+        set(2, "12");
+        set(2, "twelve");
+        set(0, "g_total");
+        set(1, "int");
+        Assert.Equal("Invalid Global value!", Ui.Messages.Single());
+        editor.Close();
+        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
+        form = Ui.Open(path);
+        Assert.Equal("g_total", ScriptListForm.globals[0].Name);
+        Assert.Equal("(global int g_total 12)", ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]));
+        form.Close();
+    }
+
+    [Fact]
+    public void TypeAndSortRelabelAndReorderTheList()
+    {
+        string path = TestMap.Build();
+        var form = Ui.Open(path);
+        string helper = Decompile(form, 1);
+        Item<ListBox>(form, "listScriptNames").SelectedIndex = 0;
+        Ui.Click(Item<ToolStripMenuItem>(form, "dormantToolStripMenuItem"));
+        Assert.Equal(new[] { "main - dormant", "helper - static" }, Ui.Rows(form));
+        Ui.Click(Item<ToolStripMenuItem>(form, "alphabeticalToolStripMenuItem"));
+        Assert.Equal(new[] { "helper - static", "main - dormant" }, Ui.Rows(form));
+        Assert.Equal(helper, Decompile(form, 0));
+        Ui.Click(Item<ToolStripMenuItem>(form, "reverseToolStripMenuItem"));
+        Assert.Equal(new[] { "helper - static", "main - dormant" }, Ui.Rows(form));
+        Ui.Click(Item<ToolStripMenuItem>(form, "orderToolStripMenuItem"));
+        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
+        form = Ui.Open(path);
+        Assert.Equal(new[] { "main - dormant", "helper - static" }, Ui.Rows(form));
+        form.Close();
+    }
+}
