@@ -276,7 +276,7 @@ namespace ScriptTools
             {
                 // The command list comes from the server first; if that fails the local db.txt is
                 // read instead, and a missing file throws.
-                data = wc.DownloadString("http://commands.example/scripts/commands.php?app");
+                data = wc.DownloadString(Properties.Settings.Default.CommandsAddress);
             }
             catch
             {

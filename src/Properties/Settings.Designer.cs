@@ -12,5 +12,14 @@ namespace ScriptTools.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://commands.example/scripts/commands.php?app")]
+        public string CommandsAddress {
+            get {
+                return ((string)(this["CommandsAddress"]));
+            }
+        }
     }
 }
