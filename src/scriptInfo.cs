@@ -101,6 +101,7 @@ namespace ScriptTools
         public ConstructBox(int line, int indent)
         {
             identity = -1;
+            scriptNum = -1;
             lineNum = line;
             this.Top = line * 25;
             indentation = indent;
