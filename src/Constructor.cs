@@ -391,6 +391,11 @@ namespace ScriptTools
             // continuous, static, stub, command fixes values 0 to 5.
             info.header[32] = (byte)scriptType.SelectedIndex;
 
+            // Boxes entered by an earlier compile of this form are entered again.
+            foreach (Control c in scriptPanel.Controls)
+                if (c is ConstructBox)
+                    ((ConstructBox)c).followed = false;
+
             // find possible constructors
             ConstructBox constructor = null;
             // The root box is added to the panel before any other box, so it is the first one

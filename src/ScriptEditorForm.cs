@@ -1472,8 +1472,9 @@ namespace ScriptTools
 					chunk.String = command;
 					
 					// Generic name lookup: a count and pointer at tagOffset within the tag, then
-					// elements of tagSize bytes, each starting with a 32-byte name. The skip after
-					// each name is tagSize - 32 - tagMax; for type 14 that is 56 - 32 - 4 = 20.
+					// elements of tagSize bytes, each a tagMax-byte prefix and a 32-byte name. The
+					// skip after each name is tagSize - 32 - tagMax; for type 14 that is 56 - 32 - 4
+					// = 20.
 					int tagOffset = 0;
 					int tagMax = 0;
 					int tagSize = 0;
@@ -1551,6 +1552,7 @@ namespace ScriptTools
 					BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 					for(int i = 0; i < count; i++)
 					{
+						BR.BaseStream.Position += tagMax;
 						string sName = "";
 						for (int j = 0; j < 32; j++)
 						{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 /// <summary>
@@ -150,7 +151,7 @@ public static class TestMap
                 .Block(0x1B0, strData.Count, strData.ToArray())
                 .Block(0x1B8, 2, Concat(Entry("main", 0, 4, 9), Entry("helper", 3, 4, 21)))
                 .Block(0x1C0, 1, Entry("g_count", 7, 0, 4))
-                .Block(0x1E0, 1, Named(56, "flag_a"))
+                .Block(0x1E0, 2, Concat(new byte[4], Named(56, "flag_a", "flag_b")).Take(112).ToArray())
                 .Block(0x210, 1, bsp)
                 .Block(0x238, NodeCount, Nodes())
                 .Block(0x240, 1, Named(124, "attack")),

@@ -16,6 +16,8 @@ using Xunit;
 public static class Ui
 {
     public static List<string> Messages = new List<string>();
+    /// <summary>Answers any other modal window of the program.</summary>
+    public static Action<Form> OnDialog;
     static Queue<string> paths = new Queue<string>();
 
     public static void Run(Action action, params string[] answers)
@@ -41,6 +43,8 @@ public static class Ui
                 Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
                 f.Close();
             }
+            else if (f.Modal && OnDialog != null && f.GetType().Assembly == typeof(ScriptListForm).Assembly)
+                OnDialog(f);
             else if (f.GetType().Name == "DialogForm" && paths.Count > 0)
             {
                 f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths.Dequeue();
