@@ -398,8 +398,10 @@ namespace ScriptTools
                             int identity = ScriptDatabaseInfo.Entries[parameterNumber].Identity;
                             if (current.ExpressionType == 10) //compile on
                             {
-                                if (ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Parameters.Count > Chunks[current.Parent].Children.Count &&
-                                    (Chunks[current.Parent].Identity < 2 || ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Parameters[Chunks[current.Parent].Children.Count] == current.ValueType))
+                                // A begin takes any number of children; a command needs a
+                                // parameter of the script's return type at this position.
+                                if (Chunks[current.Parent].Identity < 2 || (ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Parameters.Count > Chunks[current.Parent].Children.Count &&
+                                    ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Parameters[Chunks[current.Parent].Children.Count] == current.ValueType))
                                 {
                                     Chunks[current.Parent].Children.Add(Depth[Depth.Count - 1]);
                                 }

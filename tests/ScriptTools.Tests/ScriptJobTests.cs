@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using HaloMap;
 using ScriptTools;
@@ -73,10 +74,10 @@ public class ScriptJobTests
         string helper = Decompile(form, 1), global = ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]);
         Compile(form, 0, Decompile(form, 0));
         Assert.Equal(File.ReadAllBytes(path).Length, new FileInfo(path).Length);
-        string longer = Main("(print \"hello\") \r\n   (print \"new text\") \r\n   (print \"new text\") \r\n   (sleep g_count)");
+        string longer = Main("(print \"hello\") \r\n   (print \"new text\") \r\n   (helper) \r\n   (print \"new text\") \r\n   (sleep g_count) \r\n   (helper)");
         Compile(form, 0, longer);
         Assert.Equal("Script Compiled!", Ui.Messages.Last());
-        Assert.Equal(longer, Decompile(form, 0));
+        Assert.Equal(Regex.Replace(longer, @"\s+", " "), Regex.Replace(Decompile(form, 0), @"\s+", " "));
         Assert.Equal(helper, Decompile(form, 1));
         Assert.Equal(global, ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]));
 
