@@ -415,8 +415,7 @@ namespace ScriptTools
                     if (globalInfos.Count >= globals.Length)
                     {
                         MessageBox.Show("Add more global chunks!");
-                        // Only the global array is put back here; the script entries already
-                        // replaced in this run stay replaced.
+                        scripts = tempScripts;
                         globals = tempGlobals;
                         return;
                     }

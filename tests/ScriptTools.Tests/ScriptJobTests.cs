@@ -123,7 +123,11 @@ public class ScriptJobTests
         File.WriteAllText(file, all + "(script startup extra (begin (sleep 1)))");
         form = Ui.Open(path);
         Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
-        Assert.Equal("Add more script chunks!", Ui.Messages.Single());
+        File.WriteAllText(file, "(global short g_count 5)\r\n(script static helper (begin (sleep 30)))\r\n(global short g_extra 1)");
+        Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
+        Assert.Equal(new[] { "Add more script chunks!", "Add more global chunks!" }, Ui.Messages);
+        Assert.Equal("main", ScriptListForm.scripts[0].Name);
+        Assert.Equal(all, DecompileAll(form));
         Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
         Assert.Equal(original, File.ReadAllBytes(path));
     }
