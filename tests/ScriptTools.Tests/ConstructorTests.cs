@@ -116,6 +116,11 @@ public class ConstructorTests
         Assert.Equal(new[] { "nav_a", "nav_b" }, Choices(box, 27));
         Assert.Equal(new[] { "ai_current_actor", "crate", "door" }, Choices(box, 31));
         Assert.Equal(new[] { @"effects\boom" }, Choices(box, 33));
+        Assert.Equal(new[] { "title_a" }, Choices(box, 16));
+        Assert.Equal(new[] { "helper" }, Choices(box, 10));
+        Assert.Equal(new[] { "", "volume_a", "title_a" }, Choices(box, 11));
+        Assert.Equal(new[] { "bsp" }, Choices(box, 26));
+        Assert.Equal(TestMap.Strings, Choices(box, 9).Take(TestMap.Strings.Length));
         var node = new ScriptExpression();
         Assert.True(ScriptEditorForm.getvalue(ref node, 14, "flag_b"));
         Assert.Equal(1, node.Int);

@@ -20,6 +20,18 @@ public class MainWindowTests
     }
 
     [Fact]
+    public void AboutShowsTheProgramsNameAndVersion()
+    {
+        var form = Ui.Open(TestMap.Build());
+        string shown = null;
+        Ui.OnDialog = f => { shown = string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)); ((IButtonControl)f.AcceptButton).PerformClick(); };
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "aboutToolStripMenuItem"));
+        Ui.OnDialog = null;
+        Assert.Equal("ScriptTools Version 1.0.0.0 &OK", shown);
+        form.Close();
+    }
+
+    [Fact]
     public void OpenRefusesAMapWhoseTagThreeIsNotScnr()
     {
         var form = Ui.Open(TestMap.Build("matg"));

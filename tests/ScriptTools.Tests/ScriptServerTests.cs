@@ -34,7 +34,12 @@ public class ScriptServerTests
             }
             File.WriteAllText(db, "");
             Settings()["CommandsAddress"] = "http://127.0.0.1:" + port + "/scripts/commands.php?app";
-            Ui.Open(TestMap.Build()).Close();
+            var form = Ui.Open(TestMap.Build());
+            Ui.Field<ListBox>(form, "listScriptNames").SelectedIndex = 0;
+            Ui.Click(Ui.Field<ToolStripMenuItem>(form, "constructorToolStripMenuItem4"));
+            var tree = Ui.Field<TreeView>(Application.OpenForms.OfType<Constructor>().Last(), "scriptTree");
+            Assert.Contains("volume_test_objects", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            form.Close();
             Assert.Contains(ScriptDatabaseInfo.Entries, e => e.Name == "volume_test_objects" && e.Parameters.SequenceEqual(new[] { 13, 31 }));
             Assert.Contains("140\tvoid\tai_place\t\tai", File.ReadAllText(db));
         }

@@ -136,6 +136,7 @@ public static class TestMap
         byte[] trigger = new byte[68]; BitConverter.GetBytes((short)1).CopyTo(trigger, 0);
         byte[] bsp = new byte[68]; BitConverter.GetBytes(0xE1000001).CopyTo(bsp, 20);
         byte[] squad = Named(116, "marines");
+        byte[] title = new byte[36]; BitConverter.GetBytes((short)2).CopyTo(title, 0);
 
         var tags = new List<Tag>
         {
@@ -152,6 +153,7 @@ public static class TestMap
                 .Block(0x1B8, 2, Concat(Entry("main", 0, 4, 9), Entry("helper", 3, 4, 21)))
                 .Block(0x1C0, 1, Entry("g_count", 7, 0, 4))
                 .Block(0x1E0, 2, Concat(new byte[4], Named(56, "flag_a", "flag_b")).Take(112).ToArray())
+                .Block(0x1F0, 1, title)
                 .Block(0x210, 1, bsp)
                 .Block(0x238, NodeCount, Nodes())
                 .Block(0x240, 1, Named(124, "attack")),
