@@ -629,8 +629,8 @@ namespace ScriptTools
                     // A call box's sibling link belongs on its call chunk, which is already last
                     // in chunkList; the name chunk still held in syntax is appended later. Other
                     // boxes carry the link on their own chunk. The target is +1 because the
-                    // sibling box is compiled next.
-                    if (constructor.identity >= 0)
+                    // sibling box is compiled next. A static script call (-3) is a call too.
+                    if (constructor.identity >= 0 || constructor.identity == -3)
                         chunkList[chunkList.Count - 1].sibling = new scriptPointer(syntax.chunkNumber + 1);
                     else
                         syntax.sibling = new scriptPointer(syntax.chunkNumber + 1);
@@ -660,7 +660,7 @@ namespace ScriptTools
                                 chunkList[chunkList.Count - index].sibling = new scriptPointer(startChunk + chunkList.Count + 1);
                                 break;
                             }
-                            index += (boxList[boxList.Count - i].identity >= 0) ? 2 : 1;
+                            index += (boxList[boxList.Count - i].identity >= 0 || boxList[boxList.Count - i].identity == -3) ? 2 : 1;
                         }
                         // No pending sibling remains, so the current chunk is the last one.
                         if (cycle < 0)    // the end

@@ -42,6 +42,17 @@ public class ConstructorTests
         Assert.Equal("Compile successful!", Ui.Messages.Last());
         Assert.Equal(before, ScriptEditorForm.Decompile(ScriptListForm.scripts[0]));
         c.Close();
+
+        // A static script call stands in a box of its own, and its sibling stays its sibling.
+        int[] size = ScriptEditorForm.getsize(0);
+        var info = ScriptEditorForm.comp("(script startup main (begin (print \"hello\") (helper) (sleep g_count)))", size[0]);
+        ScriptEditorForm.writeScript(0, size[0], size[1], size[2], info);
+        before = ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
+        c = Open(form, 0, "constructorToolStripMenuItem");
+        Assert.Contains("5:4:) 6:5:helper 7:4:( 7:5:sleep - void", Rows(c));
+        Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
+        Assert.Equal(before, ScriptEditorForm.Decompile(ScriptListForm.scripts[0]));
+        c.Close();
         form.Close();
     }
 
