@@ -40,6 +40,11 @@ public class AddScriptChunkTests
         Assert.Equal("Script Compiled!", Ui.Messages.Last());
         editor.Close();
 
+        string all = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".txt");
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "decompileAllToolStripMenuItem"), all);
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), all);
+        Assert.DoesNotContain("Add more script chunks!", Ui.Messages);
+
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
         form = Ui.Open(path);
         Assert.Equal(text, ScriptEditorForm.Decompile(ScriptListForm.scripts[2]));

@@ -87,7 +87,8 @@ public class ScriptJobTests
         form = Ui.Open(path);
         Assert.Equal(shorter, Decompile(form, 0));
         Assert.Equal(helper, Decompile(form, 1));
-        Assert.Equal(new[] { 0, 0 }, new[] { ScriptEditorForm.getsize(0)[0] - ScriptListForm.scripts[0].ChunkNumber, ScriptEditorForm.getsize(0)[1] - ScriptEditorForm.getsize(0)[0] - 4 });
+        int[] size = ScriptEditorForm.getsize(0);
+        Assert.Equal(ScriptListForm.scripts[1].ChunkNumber, size[1] + 1 + size[2] / 20);
         form.Close();
     }
 
