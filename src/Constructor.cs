@@ -320,7 +320,10 @@ namespace ScriptTools
                     }
                     else
                     {
-                        constructor.loadValues(-2);
+                        // The box becomes a global reference of the node's type, as a drop of
+                        // (GLOBAL) makes it.
+                        constructor.valueType = syntax.valueType;
+                        constructor.makeCommand(-2);
                         constructor.Text = syntax.scriptString;
                     }
                     chunkList.Add(syntax);

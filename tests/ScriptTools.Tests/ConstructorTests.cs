@@ -19,6 +19,15 @@ public class ConstructorTests
     static string Rows(Constructor c) =>
         string.Join(" ", Controls(c).Select(x => x.Top / 25 + ":" + x.Left / 30 + ":" + x.Text));
 
+    /// <summary>The syntax nodes of a script's tree, as they stand in the map.</summary>
+    static byte[] Tree(int script)
+    {
+        int[] size = ScriptEditorForm.getsize(script);
+        var reader = HaloMap.Maps.map[0].BR;
+        reader.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + size[0] * 20;
+        return reader.ReadBytes((size[1] - size[0] + 1) * 20);
+    }
+
     static ConstructBox Box(Constructor c, int index) => Controls(c).OfType<ConstructBox>().ElementAt(index);
 
     static void Drop(ConstructBox box, string identity) =>
@@ -37,21 +46,21 @@ public class ConstructorTests
         var c = Open(form, 0, "constructorToolStripMenuItem");
         Assert.Equal("startup main", Ui.Field<ComboBox>(c, "scriptType").Text + " " + Ui.Field<TextBox>(c, "scriptName").Text);
         Assert.Equal("1:1:(script 2:2:( 2:3:begin - void 3:4:( 3:5:print - void 4:6:hello 5:4:) 6:4:( 6:5:sleep - void 7:6:g_count 8:4:) 9:2:) 10:1:)", Rows(c));
-        string before = ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
+        byte[] before = Tree(0);
         Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
         Assert.Equal("Compile successful!", Ui.Messages.Last());
-        Assert.Equal(before, ScriptEditorForm.Decompile(ScriptListForm.scripts[0]));
+        Assert.Equal(before, Tree(0));
         c.Close();
 
         // A static script call stands in a box of its own, and its sibling stays its sibling.
         int[] size = ScriptEditorForm.getsize(0);
         var info = ScriptEditorForm.comp("(script startup main (begin (print \"hello\") (helper) (sleep g_count)))", size[0]);
         ScriptEditorForm.writeScript(0, size[0], size[1], size[2], info);
-        before = ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
+        before = Tree(0);
         c = Open(form, 0, "constructorToolStripMenuItem");
         Assert.Contains("5:4:) 6:5:helper 7:4:( 7:5:sleep - void", Rows(c));
         Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
-        Assert.Equal(before, ScriptEditorForm.Decompile(ScriptListForm.scripts[0]));
+        Assert.Equal(before, Tree(0));
         c.Close();
         form.Close();
     }

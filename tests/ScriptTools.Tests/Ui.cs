@@ -61,6 +61,9 @@ public static class Ui
     {
         while (Maps.map.Count > 0) { Maps.map[0].CloseMap(); Maps.map.RemoveAt(0); }
         Messages.Clear();
+        // Each test starts the program anew, with no commands or values in memory.
+        ScriptDatabaseInfo.Entries.Clear();
+        ScriptDatabase.Strings.Clear(); ScriptDatabase.Types.Clear(); ScriptDatabase.Identities.Clear(); ScriptDatabase.Values.Clear();
         // The program reads and writes db.txt beside the running exe, which is the test host here.
         string db = System.IO.Path.Combine(Application.StartupPath, "db.txt");
         if (!System.IO.File.Exists(db))
