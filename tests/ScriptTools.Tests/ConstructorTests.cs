@@ -43,6 +43,7 @@ public class ConstructorTests
     public void DecompileIntoBoxesAndCompileBackUnchanged()
     {
         var form = Ui.Open(TestMap.Build());
+        ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
         var c = Open(form, 0, "constructorToolStripMenuItem");
         Assert.Equal("startup main", Ui.Field<ComboBox>(c, "scriptType").Text + " " + Ui.Field<TextBox>(c, "scriptName").Text);
         Assert.Equal("1:1:(script 2:2:( 2:3:begin - void 3:4:( 3:5:print - void 4:6:hello 5:4:) 6:4:( 6:5:sleep - void 7:6:g_count 8:4:) 9:2:) 10:1:)", Rows(c));
