@@ -31,17 +31,12 @@ public class AddScriptChunkTests
         Assert.Equal("blank - startup", Ui.Rows(form).Last());
         Assert.Equal(before, Everything(form).Where(s => !s.Contains("blank")));
 
-        Ui.Field<ListBox>(form, "listScriptNames").SelectedIndex = 2;
-        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "plaintextToolStripMenuItem1"));
-        var editor = Application.OpenForms.OfType<ScriptEditorForm>().Last();
         string text = ScriptEditorForm.Decompile(ScriptListForm.scripts[2]);
-        Ui.Field<TextBox>(editor, "textBox1").Text = text;
-        Ui.Click(Ui.Field<ToolStripMenuItem>(editor, "compileToolStripMenuItem"));
+        ScriptJobTests.Compile(form, 2, text);
         Assert.Equal("Script Compiled!", Ui.Messages.Last());
-        editor.Close();
 
-        string all = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".txt");
-        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "decompileAllToolStripMenuItem"), all);
+        string all = Path.GetTempFileName();
+        File.WriteAllText(all, ScriptJobTests.DecompileAll(form));
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), all);
         Assert.DoesNotContain("Add more script chunks!", Ui.Messages);
 

@@ -26,7 +26,7 @@ public class ScriptJobTests
         return text;
     }
 
-    static void Compile(ScriptListForm form, int row, string text)
+    internal static void Compile(ScriptListForm form, int row, string text)
     {
         Select(form, row, "plaintextToolStripMenuItem1");
         var editor = Application.OpenForms.OfType<ScriptEditorForm>().Last();
@@ -35,7 +35,7 @@ public class ScriptJobTests
         editor.Close();
     }
 
-    static string DecompileAll(ScriptListForm form)
+    internal static string DecompileAll(ScriptListForm form)
     {
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
         Ui.Click(Item<ToolStripMenuItem>(form, "decompileAllToolStripMenuItem"), path);
