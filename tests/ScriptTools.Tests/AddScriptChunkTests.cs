@@ -35,7 +35,7 @@ public class AddScriptChunkTests
         ScriptJobTests.Compile(form, 2, text);
         Assert.Equal("Script Compiled!", Ui.Messages.Last());
 
-        string all = Path.GetTempFileName();
+        string all = TestMap.NewFile(".txt");
         File.WriteAllText(all, ScriptJobTests.DecompileAll(form));
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), all);
         Assert.DoesNotContain("Add more script chunks!", Ui.Messages);

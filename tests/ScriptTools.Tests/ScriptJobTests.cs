@@ -37,7 +37,7 @@ public class ScriptJobTests
 
     internal static string DecompileAll(ScriptListForm form)
     {
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+        string path = TestMap.NewFile(".txt");
         Ui.Click(Item<ToolStripMenuItem>(form, "decompileAllToolStripMenuItem"), path);
         return File.ReadAllText(path);
     }
@@ -115,7 +115,7 @@ public class ScriptJobTests
         string all = DecompileAll(form);
         string nl = Environment.NewLine;
         Assert.Equal("(global short g_count 5)" + nl + "\r\n" + nl + Main("(print \"hello\") \r\n   (sleep g_count)") + nl + "\r\n", all.Substring(0, all.IndexOf("(script static")));
-        string file = Path.GetTempFileName();
+        string file = TestMap.NewFile(".txt");
         File.WriteAllText(file, all);
         Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
         Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));

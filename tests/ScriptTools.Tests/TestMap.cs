@@ -19,6 +19,14 @@ public static class TestMap
         "(script startup main \r\n  (begin (print \"hello\") (sleep g_count))\r\n \r\n)\r\n" +
         "(script static helper \r\n  (begin (sleep 30))\r\n \r\n)";
 
+    /// <summary>
+    /// A folder of its own for each test run: the program's file dialogs list the folder they last
+    /// used, and Mono's dialog is slow to list a crowded one such as /tmp.
+    /// </summary>
+    static readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scripttools-" + Guid.NewGuid().ToString("N"))).FullName;
+
+    public static string NewFile(string extension) => Path.Combine(Folder, Guid.NewGuid().ToString("N") + extension);
+
     static int StringOffset(string s)
     {
         int offset = 0;
@@ -194,7 +202,7 @@ public static class TestMap
         file.Position = 8; w.Write((int)file.Length);
         file.Position = 0x10; w.Write(IndexOffset); w.Write(MetaStart); w.Write(metaSize); w.Write(MetaStart + metaSize);
 
-        string path = Path.Combine(Path.GetTempPath(), "scripttools-" + Guid.NewGuid().ToString("N") + ".map");
+        string path = NewFile(".map");
         File.WriteAllBytes(path, file.ToArray());
         return path;
     }

@@ -27,7 +27,7 @@ public static class Ui
         timer.Tick += Answer;
         timer.Start();
         try { action(); Application.DoEvents(); }
-        finally { timer.Stop(); timer.Dispose(); }
+        finally { timer.Stop(); timer.Dispose(); paths.Clear(); }
     }
 
     /// <summary>Raises the item's Click, as a click on the open menu does.</summary>
@@ -36,7 +36,8 @@ public static class Ui
 
     static void Answer(object sender, EventArgs e)
     {
-        foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+        // A file dialog's form stays in OpenForms, hidden, after it closes.
+        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
         {
             if (f.GetType().Name == "MessageBoxForm")
             {
@@ -45,7 +46,9 @@ public static class Ui
             }
             else if (f.Modal && OnDialog != null && f.GetType().Assembly == typeof(ScriptListForm).Assembly)
                 OnDialog(f);
-            else if (f.GetType().Name == "DialogForm" && paths.Count > 0)
+            else if (f.GetType().Name == "DialogForm" && paths.Count == 0)
+                f.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
+            else if (f.GetType().Name == "DialogForm")
             {
                 f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths.Dequeue();
                 f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
