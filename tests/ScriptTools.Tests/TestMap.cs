@@ -23,7 +23,7 @@ public static class TestMap
     /// A folder of its own for each test run: the program's file dialogs list the folder they last
     /// used, and Mono's dialog is slow to list a crowded one such as /tmp.
     /// </summary>
-    static readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scripttools-" + Guid.NewGuid().ToString("N"))).FullName;
+    public static readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scripttools-" + Guid.NewGuid().ToString("N"))).FullName;
 
     public static string NewFile(string extension) => Path.Combine(Folder, Guid.NewGuid().ToString("N") + extension);
 

@@ -19,6 +19,14 @@ public static class Ui
     /// <summary>Answers any other modal window of the program.</summary>
     public static Action<Form> OnDialog;
     static Queue<string> paths = new Queue<string>();
+    static Form clicking;
+
+    /// <summary>
+    /// Mono's file dialog first opens the folder it last used, kept in ~/.mono, and on a machine
+    /// without one the Desktop, whose absence it reports in a message box of its own.
+    /// </summary>
+    static Ui() =>
+        typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", TestMap.Folder });
 
     public static void Run(Action action, params string[] answers)
     {
@@ -46,12 +54,14 @@ public static class Ui
             }
             else if (f.Modal && OnDialog != null && f.GetType().Assembly == typeof(ScriptListForm).Assembly)
                 OnDialog(f);
-            else if (f.GetType().Name == "DialogForm" && paths.Count == 0)
-                f.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
-            else if (f.GetType().Name == "DialogForm")
+            else if (f.GetType().Name == "DialogForm" && f != clicking)
             {
-                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths.Dequeue();
-                f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                // The click is posted, so that a window it opens is answered by the next tick.
+                string path = paths.Count == 0 ? null : paths.Dequeue();
+                if (path != null) f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                Button button = f.Controls.OfType<Button>().First(b => path == null ? b.Text == "Cancel" : b.Text == "Open" || b.Text == "Save");
+                clicking = f;
+                f.BeginInvoke((Action)(() => { button.PerformClick(); clicking = null; }));
             }
         }
     }
