@@ -65,6 +65,7 @@ namespace ScriptTools
             {
                 ScriptOffsetInfo.ScriptsOffset = meta.offset + newBlock;
                 Script[] scripts = ScriptListForm.scripts;
+                info.sinfo.EntryNumber = scripts.Length;
                 Array.Resize(ref scripts, scripts.Length + 1);
                 scripts[scripts.Length - 1] = info.sinfo;
                 ScriptListForm.scripts = scripts;

@@ -600,8 +600,8 @@ namespace ScriptTools
                             if (ScriptListForm.scripts[i].Name == lookforstring)
                             {
                                 scriptIndex = i;
-                                current.Identity = i;
-                                parent.Identity = i;
+                                current.Identity = ScriptListForm.scripts[i].EntryNumber;
+                                parent.Identity = ScriptListForm.scripts[i].EntryNumber;
                                 parent.ExpressionType = 10;
                                 parent.ValueType = ScriptListForm.scripts[i].ReturnType;
                                 break;
@@ -987,8 +987,8 @@ namespace ScriptTools
 						{
 							if (ScriptListForm.scripts[i].Name == command)
 							{
-								chunk.Hex = System.BitConverter.GetBytes(i);
-								chunk.Int = i;
+								chunk.Hex = System.BitConverter.GetBytes(ScriptListForm.scripts[i].EntryNumber);
+								chunk.Int = ScriptListForm.scripts[i].EntryNumber;
 							}
 						}
                         if (chunk.Int < 1)
@@ -1636,7 +1636,7 @@ namespace ScriptTools
                 byte[] bytes = new byte[info.syntax.Count];
                 info.syntax.CopyTo(bytes);
                 BW.Write(bytes);
-                BW.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (scriptNum * 40);
+                BW.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (ScriptListForm.scripts[scriptNum].EntryNumber * 40);
                 BW.Write(info.header);
                 // The in-memory entry is refreshed from the header bytes 36-39 and 0-31 that comp
                 // filled in.
@@ -1666,10 +1666,12 @@ namespace ScriptTools
 			else
             {
                 int start = highestNumber + 1;
-                // The move is bounded by scanning forward from the last script's first record to
-                // the first record whose first two bytes are zero. That record is taken as the end
-                // of the used data; if none is found, the last script's chunk number is used.
-                int chunkCount = ScriptListForm.scripts[ScriptListForm.scripts.Length - 1].ChunkNumber;
+                // The move is bounded by scanning forward from the highest script's first record
+                // to the first record whose first two bytes are zero. That record is taken as the
+                // end of the used data; if none is found, that script's chunk number is used.
+                int chunkCount = 0;
+                foreach (Script s in ScriptListForm.scripts)
+                    chunkCount = Math.Max(chunkCount, s.ChunkNumber);
                 int num = chunkCount;
                 TagMeta MetaInfo = new TagMeta();
                 MetaInfo.ReadMetaFromMap(3, 0, false);
@@ -1767,14 +1769,14 @@ namespace ScriptTools
                     }
                 }
 
-                // Later scripts and all globals whose tree starts after the old end get new chunk
+                // All scripts and globals whose tree starts after the old end get new chunk
                 // numbers. These are written to header bytes 36-39 and to the in-memory lists, so
                 // both agree with the moved data.
-                for (int i = scriptNum + 1; i < ScriptListForm.scripts.Length; i++)
+                for (int i = 0; i < ScriptListForm.scripts.Length; i++)
                 {
                     if (ScriptListForm.scripts[i].ChunkNumber >= start)
                     {
-                        int offset = ScriptOffsetInfo.ScriptsOffset + i * 40 + 36;
+                        int offset = ScriptOffsetInfo.ScriptsOffset + ScriptListForm.scripts[i].EntryNumber * 40 + 36;
                         BW.BaseStream.Position = offset;
                         int newChunkNum = ScriptListForm.scripts[i].ChunkNumber + (offsetDiff / 20);
                         ScriptListForm.scripts[i].ChunkNumber = newChunkNum;
@@ -1827,7 +1829,7 @@ namespace ScriptTools
                 info.syntax.CopyTo(bytes);
                 BW.Write(bytes);
 
-                BW.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + scriptNum * 40;
+                BW.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + ScriptListForm.scripts[scriptNum].EntryNumber * 40;
                 BW.Write(info.header);
 				ScriptListForm.scripts[scriptNum].ChunkNumber = System.BitConverter.ToInt16(info.header, 36);
 				ScriptListForm.scripts[scriptNum].ExpressionIndex = (uint)System.BitConverter.ToInt16(info.header, 38);

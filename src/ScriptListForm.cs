@@ -113,6 +113,7 @@ namespace ScriptTools
                     for (int vm = 0; vm < scripts.Length; vm++)
                     {
                         Script script = scripts[vm] = new Script();
+                        script.EntryNumber = vm;
                         // Names take a fixed 32-byte field; after a NUL at index i the rest of the
                         // field, 0x1F - i bytes, is skipped so the reader sits at the type field.
                         for (int i = 0; i < 0x20; i++)
@@ -407,6 +408,7 @@ namespace ScriptTools
                         globals = tempGlobals;
                         return;
                     }
+                    expInfo.sinfo.EntryNumber = scriptInfos.Count;
                     scripts[scriptInfos.Count] = expInfo.sinfo;
                     scriptInfos.Add(expInfo);
                 }
@@ -534,7 +536,7 @@ namespace ScriptTools
             BinaryWriter w = Maps.map[0].BW;
 
             // Offset 0x20 is where the type field begins, just after the 32-byte name.
-            w.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (listScriptNames.SelectedIndex * 0x28) + 0x20;
+            w.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (scripts[listScriptNames.SelectedIndex].EntryNumber * 0x28) + 0x20;
 
             w.Write((byte)index);
 
@@ -659,8 +661,6 @@ namespace ScriptTools
 
             sScripts.CopyTo(scripts);
 
-            reprintList();
-
             // The highest chunk is taken from the last script and last global, so both arrays must
             // be non-empty.
             int highestChunk = scripts[scripts.Length - 1].ChunkNumber;
@@ -669,6 +669,8 @@ namespace ScriptTools
                 highestChunk = globals[globals.Length - 1].ChunkNumber;
 
             ScriptChunkAdder.CreateScript(type.Script, "blank", highestChunk);
+
+            reprintList();
         }
     }
 }

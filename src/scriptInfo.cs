@@ -217,7 +217,7 @@ namespace ScriptTools
                     {
                         if (this.valueType == 0 ||
                             ScriptListForm.scripts[i].ReturnType == this.valueType)
-                            Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, i));
+                            Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, ScriptListForm.scripts[i].EntryNumber));
                     }
                 }
             }
@@ -440,7 +440,7 @@ namespace ScriptTools
                     if (type == 21 && ScriptListForm.scripts[i].Type == 5 ||
                         type == 10 && (ScriptListForm.scripts[i].Type == 1 ||
                         ScriptListForm.scripts[i].Type == 3))
-                        Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, i));
+                        Items.Add(new dropdownValue(ScriptListForm.scripts[i].Name, ScriptListForm.scripts[i].EntryNumber));
                 }
             }
                 //==============String ID=================

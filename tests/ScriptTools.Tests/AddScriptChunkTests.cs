@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using HaloMap;
 using ScriptTools;
@@ -27,18 +30,28 @@ public class AddScriptChunkTests
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "orderToolStripMenuItem"));
         string[] before = Everything(form);
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "addScriptChunkToolStripMenuItem"));
-        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "orderToolStripMenuItem"));
         Assert.Equal("blank - startup", Ui.Rows(form).Last());
         Assert.Equal(before, Everything(form).Where(s => !s.Contains("blank")));
 
-        string text = ScriptEditorForm.Decompile(ScriptListForm.scripts[2]);
+        var list = Ui.Field<ListBox>(form, "listScriptNames");
+        list.SelectedIndex = 2;
+        Ui.Run(() => typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty }));
+        var editor = Application.OpenForms.OfType<ScriptEditorForm>().Last();
+        string text = Ui.Field<TextBox>(editor, "textBox1").Text;
+        editor.Close();
+        Assert.Equal("(script startup blank (begin void))", Regex.Replace(Regex.Replace(text, @"\s+\)", ")"), @"\s+", " "));
         ScriptJobTests.Compile(form, 2, text);
         Assert.Equal("Script Compiled!", Ui.Messages.Last());
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "openToolStripMenuItem"), path);
+        Assert.Equal(before, Everything(form).Where(s => !s.Contains("blank")));
 
         string all = TestMap.NewFile(".txt");
         File.WriteAllText(all, ScriptJobTests.DecompileAll(form));
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), all);
         Assert.DoesNotContain("Add more script chunks!", Ui.Messages);
+        // The compiled scripts keep their entries: helper's type is written to helper's own.
+        list.SelectedIndex = 1;
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "staticToolStripMenuItem"));
 
         Ui.Click(Ui.Field<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
         form = Ui.Open(path);

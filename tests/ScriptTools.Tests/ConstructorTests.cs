@@ -121,12 +121,15 @@ public class ConstructorTests
     public void DropDownsListTheMapsValuesAndManualCastRetypes()
     {
         var form = Ui.Open(TestMap.Build());
+        // After a Sort, a script's choice still carries the number of its entry in the map.
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "reverseToolStripMenuItem"));
         var c = Open(form, 0, "constructorToolStripMenuItem4");
         var box = Box(c, 0);
         box.valueType = 7;
         Assert.Equal(new[] { "g_count" }, Choices(box, -2));
         box.valueType = 4;
         Assert.Equal(new[] { "helper" }, Choices(box, -3));
+        Assert.Equal(1, BitConverter.ToInt32(((dropdownValue)box.Items[0]).hex, 0));
         Assert.Equal(new[] { "volume_a" }, Choices(box, 13));
         Assert.Equal(new[] { "flag_a", "flag_b" }, Choices(box, 14));
         Assert.Equal(new[] { "doors" }, Choices(box, 18));
@@ -139,11 +142,14 @@ public class ConstructorTests
         Assert.Equal(new[] { @"effects\boom" }, Choices(box, 33));
         Assert.Equal(new[] { "title_a" }, Choices(box, 16));
         Assert.Equal(new[] { "helper" }, Choices(box, 10));
+        Assert.Equal(1, BitConverter.ToInt32(((dropdownValue)box.Items[0]).hex, 0));
         Assert.Equal(new[] { "", "volume_a", "title_a" }, Choices(box, 11));
         Assert.Equal(new[] { "bsp" }, Choices(box, 26));
         Assert.Equal(TestMap.Strings, Choices(box, 9).Take(TestMap.Strings.Length));
         var node = new ScriptExpression();
         Assert.True(ScriptEditorForm.getvalue(ref node, 14, "flag_b"));
+        Assert.Equal(1, node.Int);
+        Assert.True(ScriptEditorForm.getvalue(ref node, 10, "helper"));
         Assert.Equal(1, node.Int);
 
         Ui.OnDialog = f => { ((ConstructBoxInfo)f).cboTypes.Text = "short"; ((ConstructBoxInfo)f).btnOK.PerformClick(); };

@@ -158,23 +158,42 @@ public class ScriptJobTests
     }
 
     [Fact]
-    public void TypeAndSortRelabelAndReorderTheList()
+    public void TypeSortAndCompileAfterASortWriteEachScriptsOwnEntry()
     {
-        string path = TestMap.Build();
+        string path = TestMap.Build(shuffled: true);
         var form = Ui.Open(path);
-        string helper = Decompile(form, 1);
-        Item<ListBox>(form, "listScriptNames").SelectedIndex = 0;
-        Ui.Click(Item<ToolStripMenuItem>(form, "dormantToolStripMenuItem"));
-        Assert.Equal(new[] { "main - dormant", "helper - static" }, Ui.Rows(form));
+        var open = Item<ToolStripMenuItem>(form, "openToolStripMenuItem");
+        // Each Sort, then a Type on a row that is not the script's entry; File > Open shows the map.
+        var steps = new[]
+        {
+            ("orderToolStripMenuItem", "intro - startup,later - dormant,boss - stub", 0, "staticToolStripMenuItem", "later - dormant,boss - stub,intro - static"),
+            ("reverseToolStripMenuItem", "boss - stub,later - dormant,intro - static", 0, "staticToolStripMenuItem", "later - dormant,boss - static,intro - static"),
+            ("alphabeticalToolStripMenuItem", "boss - static,intro - static,later - dormant", 2, "staticToolStripMenuItem", "later - static,boss - static,intro - static"),
+            ("reverseAlphaToolStripMenuItem", "later - static,intro - static,boss - static", 1, "dormantToolStripMenuItem", "later - static,boss - static,intro - dormant"),
+        };
+        foreach (var (sort, sorted, row, type, saved) in steps)
+        {
+            Ui.Click(Item<ToolStripMenuItem>(form, sort));
+            Assert.Equal(sorted, string.Join(",", Ui.Rows(form)));
+            Item<ListBox>(form, "listScriptNames").SelectedIndex = row;
+            Ui.Click(Item<ToolStripMenuItem>(form, type));
+            Ui.Click(open, path);
+            Assert.Equal(saved, string.Join(",", Ui.Rows(form)));
+        }
+
+        Func<string[]> all = () => Enumerable.Range(0, 3).Select(row => Regex.Replace(Decompile(form, row), @"\s+", " ")).ToArray();
+        string[] before = all();
+        string grown = before[2].Replace("(sleep g_count)", "(sleep g_count) (print \"one\") (print \"two\")");
         Ui.Click(Item<ToolStripMenuItem>(form, "alphabeticalToolStripMenuItem"));
-        Assert.Equal(new[] { "helper - static", "main - dormant" }, Ui.Rows(form));
-        Assert.Equal(helper, Decompile(form, 0));
-        Ui.Click(Item<ToolStripMenuItem>(form, "reverseToolStripMenuItem"));
-        Assert.Equal(new[] { "helper - static", "main - dormant" }, Ui.Rows(form));
-        Ui.Click(Item<ToolStripMenuItem>(form, "orderToolStripMenuItem"));
-        Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
-        form = Ui.Open(path);
-        Assert.Equal(new[] { "main - dormant", "helper - static" }, Ui.Rows(form));
+        Compile(form, 1, grown);
+        Ui.Click(open, path);
+        Assert.Equal(new[] { before[0], before[1], grown }, all());
+
+        Ui.Click(Item<ToolStripMenuItem>(form, "alphabeticalToolStripMenuItem"));
+        Compile(form, 2, "(script dormant later (begin (intro) (print \"bye\")))");
+        Ui.Click(open, path);
+        Assert.Equal("(script dormant later \r\n  (begin \r\n   (intro) \r\n   (print \"bye\")\r\n  )\r\n)", Decompile(form, 0));
+        Assert.Equal(new[] { before[1], grown }, all().Skip(1));
         form.Close();
     }
 }

@@ -66,7 +66,7 @@ public static class TestMap
     }
 
     /// <summary>The syntax nodes, laid out as Compile All lays them: four free nodes before each tree.</summary>
-    static byte[] Nodes()
+    static byte[] Nodes(bool third)
     {
         byte[] free = new byte[20];
         for (int i = 2; i < 20; i++) free[i] = 0xBA;
@@ -81,11 +81,14 @@ public static class TestMap
         nodes[14] = Call(14, Sleep, -1);
         nodes[15] = Name(15, Sleep, "sleep", 16);
         nodes[16] = Node(16, 7, 7, 13, -1, "g_count", new byte[4]);
-        nodes[21] = Call(21, 0, -1);
-        nodes[22] = Name(22, 0, "begin", 23);
-        nodes[23] = Call(23, Sleep, -1);
-        nodes[24] = Name(24, Sleep, "sleep", 25);
-        nodes[25] = Node(25, 7, 7, 9, -1, null, new byte[] { 30, 0, 0xFF, 0xFF });
+        foreach (int at in third ? new[] { 21, 30 } : new[] { 21 })
+        {
+            nodes[at] = Call(at, 0, -1);
+            nodes[at + 1] = Name(at + 1, 0, "begin", at + 2);
+            nodes[at + 2] = Call(at + 2, Sleep, -1);
+            nodes[at + 3] = Name(at + 3, Sleep, "sleep", at + 4);
+            nodes[at + 4] = Node(at + 4, 7, 7, 9, -1, null, new byte[] { (byte)(at + 9), 0, 0xFF, 0xFF });
+        }
         return Concat(nodes);
     }
 
@@ -135,8 +138,11 @@ public static class TestMap
         }
     }
 
-    /// <summary>Writes the map to a new file and returns its path.</summary>
-    public static string Build(string scnrClass = "scnr")
+    /// <summary>
+    /// Writes the map to a new file and returns its path. Shuffled, its scripts are later, boss and
+    /// intro, whose orders in the file, by chunk and by name all differ.
+    /// </summary>
+    public static string Build(string scnrClass = "scnr", bool shuffled = false)
     {
         var strData = new List<byte>();
         foreach (string s in Strings) { strData.AddRange(Encoding.ASCII.GetBytes(s)); strData.Add(0); }
@@ -158,12 +164,13 @@ public static class TestMap
                 .Block(0x108, 1, trigger)
                 .Block(0x160, 1, squad)
                 .Block(0x1B0, strData.Count, strData.ToArray())
-                .Block(0x1B8, 2, Concat(Entry("main", 0, 4, 9), Entry("helper", 3, 4, 21)))
+                .Block(0x1B8, shuffled ? 3 : 2, shuffled ? Concat(Entry("later", 1, 4, 21), Entry("boss", 4, 4, 30), Entry("intro", 0, 4, 9))
+                    : Concat(Entry("main", 0, 4, 9), Entry("helper", 3, 4, 21)))
                 .Block(0x1C0, 1, Entry("g_count", 7, 0, 4))
                 .Block(0x1E0, 2, Concat(new byte[4], Named(56, "flag_a", "flag_b")).Take(112).ToArray())
                 .Block(0x1F0, 1, title)
                 .Block(0x210, 1, bsp)
-                .Block(0x238, NodeCount, Nodes())
+                .Block(0x238, NodeCount, Nodes(shuffled))
                 .Block(0x240, 1, Named(124, "attack")),
             new Tag("hudg", @"ui\hud\default", 0x130).Block(0x124, 2, Named(104, "nav_a", "nav_b")),
             new Tag("char", @"ai\all", 0x60).Block(0x54, 2, Named(32, "guard", "patrol")),
