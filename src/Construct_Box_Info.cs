@@ -172,10 +172,10 @@ namespace ScriptTools
                     {
                         name = "!";
                     }
-                    // Checks the group's entries from its first up to, but not including, its
-                    // last. The first differing character decides. If the new name is greater
-                    // there, it is inserted at that position.
-                    for (int i = index; i < lastIndex; i++)
+                    // Checks the group's entries from its first to its last. The first differing
+                    // character decides. If the new name is greater there, it is inserted at that
+                    // position.
+                    for (int i = index; i <= lastIndex; i++)
                     {
                         char[] str1 = strings[i].ToCharArray();
                         char[] str2 = name.ToCharArray();
@@ -196,12 +196,12 @@ namespace ScriptTools
                             }
                         }
                     }
-                    // If no earlier slot is chosen, the entry goes in just before the group's
-                    // current last entry.
-                    strings.Insert(lastIndex, name);
-                    types.Insert(lastIndex, type);
-                    identities.Insert(lastIndex, identity);
-                    values.Insert(lastIndex, value);
+                    // If no slot is chosen, the entry goes in just after the group's current last
+                    // entry.
+                    strings.Insert(lastIndex + 1, name);
+                    types.Insert(lastIndex + 1, type);
+                    identities.Insert(lastIndex + 1, identity);
+                    values.Insert(lastIndex + 1, value);
                 }
             }
         }
@@ -378,7 +378,8 @@ namespace ScriptTools
             }
             else if (expType == (int)syntaxType.SE_SCRIPT_NAME)
             {
-                br.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (valueInt * 40);
+                // A call's own node has no entry number in its value; its identity is the entry.
+                br.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + ((valueChild != null ? identity : valueInt) * 40);
                 byte temp = 0;
                 do
                 {
@@ -421,10 +422,10 @@ namespace ScriptTools
         public scriptPointer(int chunk)
         {
             chunkNumber = chunk;
-            // The result is wrapped into 0 to 65536. For example, chunk 0 gives 58227, and chunk
+            // The result is wrapped into 0 to 65535. For example, chunk 0 gives 58227, and chunk
             // 8000 gives 66227 - 65536 = 691.
             expIndex = (uint)(58227 + chunk);
-            if (expIndex > 65536) expIndex -= 65536;
+            if (expIndex >= 65536) expIndex -= 65536;
             followed = false;
         }
     }
@@ -485,14 +486,17 @@ namespace ScriptTools
         {
             public int Compare(int x, int y)
             {
-                // When x is neither 31 nor 0x32, types compare by numeric value.
+                // 31 compares greater than any other type, and 0x32 greater than any other but
+                // 31; the rest compare by numeric value.
                 switch (x)
                 {
-                    case 31: return 1;
+                    case 31: return y == 31 ? 0 : 1;
                     case 0x32: 
+                        if (y == 0x32) return 0;
                         if (y == 31) { if (y > 0x32) return 1; return -1; }
                         return 1;
                     default:
+                        if (y == 31 || y == 0x32) return -1;
                         if (x > y) return 1;
                         if (x < y) return -1;
                         return 0;

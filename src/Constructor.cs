@@ -417,11 +417,11 @@ namespace ScriptTools
             {
                 syntax = new syntaxChunk();
                 syntax.chunkNumber = startChunk + chunkList.Count;
-                // Each chunk's index is 58227 plus its chunk number, wrapped past 65536. Chunk
+                // Each chunk's index is 58227 plus its chunk number, wrapped at 65536. Chunk
                 // 10000 gives 68227, which is stored as 2691. Only the low two bytes are ever
                 // written.
                 syntax.expIndex = (uint)(58227 + syntax.chunkNumber);
-                if (syntax.expIndex > 65536)
+                if (syntax.expIndex >= 65536)
                     syntax.expIndex -= 65536;
 
                 dropdownValue selected = null;
@@ -644,7 +644,8 @@ namespace ScriptTools
                     if (boxList.Count > 1)
                     {   // find another box to cycle from
                         int cycle = -1;
-                        int index = 2;
+                        // A call box's call chunk is already in chunkList, one more to pass.
+                        int index = (constructor.identity >= 0 || constructor.identity == -3) ? 3 : 2;
                         for (int i = 2; i <= boxList.Count; i++)
                         {
                             // Walk back from the box before the current one to the nearest box
@@ -659,7 +660,7 @@ namespace ScriptTools
                                 // chunkList.Count + 1. That is the chunk following the current
                                 // syntax once it is appended below. The offset back to that chunk
                                 // grows by two for each call box passed (call chunk plus name
-                                // chunk, identity 0 or above) and by one for any other box.
+                                // chunk, identity 0 or above, or -3) and by one for any other box.
                                 chunkList[chunkList.Count - index].sibling = new scriptPointer(startChunk + chunkList.Count + 1);
                                 break;
                             }

@@ -61,6 +61,8 @@ namespace ScriptTools
             {
                 map.CloseMap();
                 Maps.Remove(0);
+                map = null;
+                listScriptNames.Items.Clear();
                 MessageBox.Show("Invalid map!");
                 return;
             }
@@ -75,6 +77,8 @@ namespace ScriptTools
             {
                 map.CloseMap();
                 Maps.Remove(0);
+                map = null;
+                listScriptNames.Items.Clear();
                 MessageBox.Show("Invalid map!");
                 return;
             }
@@ -108,6 +112,8 @@ namespace ScriptTools
             {
                 map.CloseMap();
                 Maps.Remove(0);
+                map = null;
+                listScriptNames.Items.Clear();
                 MessageBox.Show("Invalid map!");
                 return;
             }
@@ -151,6 +157,9 @@ namespace ScriptTools
                 Text = "Script Tools";
                 map.CloseMap();
                 Maps.Remove(0);
+                map = null;
+                listScriptNames.Items.Clear();
+                return;
             }
 
             try
@@ -335,8 +344,8 @@ namespace ScriptTools
             int cstart = 0, cpos = 0, expCount = 4;
             List<scriptInfo> scriptNames = new List<scriptInfo> { };
             List<scriptInfo> globals = new List<scriptInfo> { };
-            Script[] oldscripts = List.scriptNames;
-            ScriptGlobal[] oldglobals = List.globals;
+            Script[] oldscripts = (Script[])List.scriptNames.Clone();
+            ScriptGlobal[] oldglobals = (ScriptGlobal[])List.globals.Clone();
             while (true)
             {
                 string line = "";
@@ -349,6 +358,15 @@ namespace ScriptTools
                 while (true)
                 {
                     cstart = source.IndexOfAny(new[] { '(', ')' }, cstart + 1);
+                    // A '(' with no matching ')' stops the compile like a form that does not
+                    // compile.
+                    if (cstart == -1)
+                    {
+                        MessageBox.Show("Error!  Unmatched parenthesis!");
+                        List.scriptNames = oldscripts;
+                        List.globals = oldglobals;
+                        return;
+                    }
                     if (source.Substring(cstart, 1) == "(") linecount++;
                     else linecount--;
                     if (linecount == 0) break;
@@ -383,6 +401,7 @@ namespace ScriptTools
                     if (globals.Count >= List.globals.Length)
                     {
                         MessageBox.Show("Add more global chunks!");
+                        List.scriptNames = oldscripts;
                         List.globals = oldglobals;
                         return;
                     }

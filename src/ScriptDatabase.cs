@@ -82,8 +82,8 @@ namespace ScriptTools
             // Within the type's group, names are ordered by descending character code. The new
             // name goes before the first entry it beats at the first differing character, so
             // adding "b" lands ahead of "a". Entries that only share a prefix with it are passed
-            // over.
-            for (int i = index; i < lastIndex; i++)
+            // over, and a name that beats none goes after the group's last entry.
+            for (int i = index; i <= lastIndex; i++)
             {
                 char[] otherString = Strings[i].ToCharArray();
                 char[] addString = name.ToCharArray();
@@ -104,10 +104,10 @@ namespace ScriptTools
                     }
                 }
             }
-            Strings.Insert(lastIndex, name);
-            Types.Insert(lastIndex, type);
-            Identities.Insert(lastIndex, identity);
-            Values.Insert(lastIndex, value);
+            Strings.Insert(lastIndex + 1, name);
+            Types.Insert(lastIndex + 1, type);
+            Identities.Insert(lastIndex + 1, identity);
+            Values.Insert(lastIndex + 1, value);
         }
         
         /// <summary>

@@ -320,7 +320,7 @@ namespace ScriptTools
 			}
 			
 			// Each pass adds one record, or two for '('. The loop leaves on a ')' when no group is
-			// open, or on a bad global value.
+			// open.
 			while (true)
 			{
 				ScriptExpression current = new ScriptExpression();
@@ -407,12 +407,14 @@ namespace ScriptTools
                                 }
 								else
 								{
+									// Another overload of the parent that takes the script's type is
+									// sought; the same ')' is then handled again with it.
 									int repId = ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Identity;
 									int tempnum = parameterNumberArray[current.Parent];
-									while (ScriptDatabaseInfo.Entries[tempnum].Identity == repId)
+									while (tempnum < ScriptDatabaseInfo.Entries.Count && ScriptDatabaseInfo.Entries[tempnum].Identity == repId)
 									{
                                         if (ScriptDatabaseInfo.Entries[tempnum].Parameters.Count > Chunks[current.Parent].Children.Count &&
-											ScriptDatabaseInfo.Entries[tempnum].Parameters[Chunks[current.Parent].Children.Count] == ScriptDatabaseInfo.Entries[parameterNumber].ReturnType)
+											ScriptDatabaseInfo.Entries[tempnum].Parameters[Chunks[current.Parent].Children.Count] == current.ValueType)
                                         {
                                             parameterNumberArray[current.Parent] = tempnum;
                                             break;
@@ -420,11 +422,12 @@ namespace ScriptTools
 									
 										tempnum++;
 									}
-                                    if (repId != ScriptDatabaseInfo.Entries[parameterNumberArray[current.Parent]].Identity)
+                                    if (tempnum == ScriptDatabaseInfo.Entries.Count || repId != ScriptDatabaseInfo.Entries[tempnum].Identity)
 									{
 										MessageBox.Show("Invalid Parameters\n" + Chunks[current.Parent + 1].String, "Error!");
 										return null;
 									}
+                                    continue;
                                 }
                             }
                             else if (Chunks[current.Parent].Identity > 1)
@@ -643,12 +646,12 @@ namespace ScriptTools
                         }
                         else
                         {
-                            for (int j = parameterNumberArray[current.Parent]; j < ScriptDatabaseInfo.Entries.Count; j++)
+                            for (int j = parameterNumberArray[current.Parent]; ; j++)
                             {
                                 // Overloads are walked while the entry name still equals the call
-                                // name. Reaching another name means no overload accepts this
-                                // value.
-                                if (ScriptDatabaseInfo.Entries[j].Name != Chunks[current.Parent + 1].String)
+                                // name. Reaching another name, or the end of the list, means no
+                                // overload accepts this value.
+                                if (j == ScriptDatabaseInfo.Entries.Count || ScriptDatabaseInfo.Entries[j].Name != Chunks[current.Parent + 1].String)
                                 {
                                     string offender = Chunks[current.Parent + 1].String;
                                     MessageBox.Show("Invalid Parameters\n" + lookforstring + "\n" + offender);
@@ -724,7 +727,7 @@ namespace ScriptTools
                             if (!getvalue(ref current, param, lookforstring))
                             {
                                 MessageBox.Show("Invalid Global value!");
-                                break;
+                                return null;
                             }
                         }
                         current.ValueType = param;
@@ -905,7 +908,7 @@ namespace ScriptTools
                 switch (command.Substring(12))
                 {
                     case "patrol":
-                        chunk.Hex = new byte[4] { 0x2F, 0x83, 0xFF, 0xFF };
+                        chunk.Hex = new byte[4] { 0x30, 0x83, 0xFF, 0xFF };
                         break;
                     case "combat":
                         chunk.Hex = new byte[4] { 0x31, 0x83, 0xFF, 0xFF };
@@ -983,15 +986,17 @@ namespace ScriptTools
                     }
                     else if (param == 10 || param == 21)
 					{
+						bool found = false;
 						for (int i = 0; i < ScriptListForm.scripts.Length; i++)
 						{
 							if (ScriptListForm.scripts[i].Name == command)
 							{
 								chunk.Hex = System.BitConverter.GetBytes(ScriptListForm.scripts[i].EntryNumber);
 								chunk.Int = ScriptListForm.scripts[i].EntryNumber;
+								found = true;
 							}
 						}
-                        if (chunk.Int < 1)
+                        if (found == false)
                         {
                             return false;
                         }
@@ -1022,6 +1027,7 @@ namespace ScriptTools
 						BR.BaseStream.Position = dumby.offset + 264;
 						int count = BR.ReadInt32();
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
+						bool found = false;
 						for (int i = 0; i < count; i++)
 						{
 							byte[] offset = new byte[4];
@@ -1035,11 +1041,12 @@ namespace ScriptTools
                             {
                                 chunk.Int = i;
                                 chunk.Hex = BitConverter.GetBytes(i);
+								found = true;
                                 break;
 							}
 							BR.BaseStream.Position += 66;
 						}
-                        if (chunk.Int < 1)
+                        if (found == false)
                         {
                             return false;
                         }
@@ -1076,6 +1083,8 @@ namespace ScriptTools
 					}
 					else if (param == 19)
 					{
+						// Every match sets a new Hex array, so an unchanged one means no match.
+						byte[] unset = chunk.Hex;
                         if (command == "ai_current_actor")
 						{
 							chunk.Hex = new byte[4] {0x1e, 0x83, 0xFF, 0xFF};
@@ -1184,7 +1193,7 @@ namespace ScriptTools
 								}
 							}
 						}
-                        if (chunk.Hex.Equals(new byte[4]))
+                        if (chunk.Hex == unset)
                         {
                             return false;
                         }
@@ -1343,6 +1352,9 @@ namespace ScriptTools
 					}
 					else if (param >= 32 && param < 43 && param != 39 && param != 40)
 					{
+						// Every match sets a new Hex array, so an unchanged one means no tag of
+						// that name and type.
+						byte[] unset = chunk.Hex;
 						
 						// Anything from the first '.' on is dropped before tag names are compared.
 						if(command.IndexOf('.') > 0)
@@ -1407,7 +1419,7 @@ namespace ScriptTools
 								}
 							}
 						}
-                        if (chunk.Hex.Equals(new byte[4]))
+                        if (chunk.Hex == unset)
                         {
                             return false;
                         }

@@ -134,9 +134,9 @@ namespace ScriptTools
             }
             else if(ExpressionType == 10)
             {
-                // Type 10 reads the name at the start of 40-byte script entry number Int; Int 2
-                // seeks to ScriptsOffset + 80.
-                reader.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + (Int * 40);
+                // Type 10 reads the name at the start of 40-byte script entry number Int, or, for a
+                // call with a child, Identity; entry 2 is at ScriptsOffset + 80.
+                reader.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + ((Child != null ? Identity : Int) * 40);
                 byte read = 0x00;
                 do
                 {

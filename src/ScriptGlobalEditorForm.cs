@@ -41,26 +41,32 @@ namespace ScriptTools
                 var sourceCode = fullString.Substring(indexA + 1, fullString.Length - indexA - 2);
 
                 globalGrid.Rows[i].SetValues(ScriptListForm.globals[i].Name, ScriptValueTypes.Names[ScriptListForm.globals[i].Type], sourceCode);
+                // The row keeps its global's number for the edit handler, since sorting the grid
+                // moves rows.
+                globalGrid.Rows[i].Tag = i;
             }
         }
 
         private void globalGrid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             DataGridViewCell cell = globalGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+            int index = (int)globalGrid.Rows[e.RowIndex].Tag;
             // Edits always go to map 0.
             BinaryWriter bw = Maps.map[0].BW;
             switch (cell.ColumnIndex)
             {
                 case 0:
                     // The name field is 32 bytes; longer names are truncated, shorter ones are
-                    // filled with zero bytes.
+                    // filled with zero bytes, and a cleared name is empty.
                     string s = cell.Value as string;
+                    if (s == null)
+                        s = "";
                     if (s.Length > 32)
                         s = s.Substring(0, 32);
-                    ScriptListForm.globals[cell.RowIndex].Name = s;
+                    ScriptListForm.globals[index].Name = s;
                     // Each global record is 40 bytes, with the name first and the type byte at
                     // 0x20.
-                    bw.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + cell.RowIndex * 40;
+                    bw.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + index * 40;
                     for (int j = 0; j < 32; j++)
                     {
                         if (j >= s.Length)
@@ -74,22 +80,38 @@ namespace ScriptTools
                 case 1:
                     s = cell.Value as string;
                     int type = ScriptValueTypes.GetIndex(s);
-                    ScriptListForm.globals[cell.RowIndex].Type = type;
-                    bw.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + cell.RowIndex * 40 + 0x20;
+                    ScriptListForm.globals[index].Type = type;
+                    bw.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + index * 40 + 0x20;
                     bw.Write((byte)type);
                     break;
                 case 2:
                     {
                         // The value is recompiled as a complete global declaration using the row's
                         // current type and name.
-                        var info = ScriptEditorForm.comp("(global " + ScriptValueTypes.Names[ScriptListForm.globals[cell.RowIndex].Type] + " " + ScriptListForm.globals[cell.RowIndex].Name + " " + (string)cell.Value + ")", ScriptListForm.globals[cell.RowIndex].ChunkNumber);
+                        var info = ScriptEditorForm.comp("(global " + ScriptValueTypes.Names[ScriptListForm.globals[index].Type] + " " + ScriptListForm.globals[index].Name + " " + (string)cell.Value + ")", ScriptListForm.globals[index].ChunkNumber);
                         // When compiling fails, nothing is written, and the map keeps its old
                         // value.
                         if (info == null)
                             break;
+                        // The old tree runs up to the first free node after the global's chunk.
+                        // A longer value may take the free nodes after it, but no node of another
+                        // tree; else nothing is written.
+                        BinaryReader br = Maps.map[0].BR;
+                        bool free = false;
+                        for (int i = 0; i < info.syntax.Count / 20; i++)
+                        {
+                            br.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (ScriptListForm.globals[index].ChunkNumber + i) * 20;
+                            bool nodeFree = br.ReadInt16() == 0;
+                            if (free && !nodeFree)
+                            {
+                                MessageBox.Show("Not enough free chunks!");
+                                return;
+                            }
+                            free |= nodeFree;
+                        }
                         // Syntax nodes are 20 bytes each; the compiled bytes overwrite the map
                         // starting at the global's chunk.
-                        bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + ScriptListForm.globals[cell.RowIndex].ChunkNumber * 20;
+                        bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + ScriptListForm.globals[index].ChunkNumber * 20;
                         byte[] b = new byte[info.syntax.Count];
                         info.syntax.CopyTo(b);
                         bw.Write(b);

@@ -46,6 +46,8 @@ namespace ScriptTools
                 {
                     map.CloseMap();
                     Maps.Remove(0);
+                    map = null;
+                    listScriptNames.Items.Clear();
                     MessageBox.Show("Invalid map!");
                     return;
                 }
@@ -100,6 +102,8 @@ namespace ScriptTools
                 {
                     map.CloseMap();
                     Maps.Remove(0);
+                    map = null;
+                    listScriptNames.Items.Clear();
                     MessageBox.Show("Invalid map!");
                     return;
                 }
@@ -146,6 +150,9 @@ namespace ScriptTools
                     Text = "Script Tools";
                     map.CloseMap();
                     Maps.Remove(0);
+                    map = null;
+                    listScriptNames.Items.Clear();
+                    return;
                 }
 
                 globals = new ScriptGlobal[gnum];
@@ -374,8 +381,15 @@ namespace ScriptTools
                 {
                     to = script.IndexOfAny(new char[] { '(', ')' }, to + 1);
 
-                    // This assumes every '(' has a matching ')'; with no match, IndexOfAny returns
-                    // -1 and Substring throws.
+                    // A '(' with no matching ')' stops the compile like a block that does not
+                    // compile.
+                    if (to == -1)
+                    {
+                        MessageBox.Show("Error!  Unmatched parenthesis!");
+                        scripts = tempScripts;
+                        globals = tempGlobals;
+                        return;
+                    }
                     if (script.Substring(to, 1) == "(")
                         depth++;
                     else
@@ -661,11 +675,11 @@ namespace ScriptTools
 
             sScripts.CopyTo(scripts);
 
-            // The highest chunk is taken from the last script and last global, so both arrays must
-            // be non-empty.
+            // The highest chunk is taken from the last script and the last global, if any, so the
+            // script array must be non-empty.
             int highestChunk = scripts[scripts.Length - 1].ChunkNumber;
 
-            if (globals[globals.Length - 1].ChunkNumber > highestChunk)
+            if (globals.Length > 0 && globals[globals.Length - 1].ChunkNumber > highestChunk)
                 highestChunk = globals[globals.Length - 1].ChunkNumber;
 
             ScriptChunkAdder.CreateScript(type.Script, "blank", highestChunk);

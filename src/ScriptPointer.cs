@@ -12,7 +12,7 @@ namespace ScriptTools
             // Worked numbers: chunk 10 gives 58237, and chunk 8000 gives 66227, which wraps to
             // 691.
             ExpressionIndex = (uint)(58227 + chunk);
-            if (ExpressionIndex > 65536)
+            if (ExpressionIndex >= 65536)
                 ExpressionIndex -= 65536;
             Followed = false;
         }

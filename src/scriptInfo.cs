@@ -128,6 +128,7 @@ namespace ScriptTools
             cbi.loadValue(cb.valueType);
             cbi.btnOK.Click += new EventHandler(InfoOK_Click);
             cbi.ShowDialog();
+            cbi.Dispose();
         }
 
         public void InfoOK_Click(Object sender, EventArgs e)
@@ -697,6 +698,7 @@ namespace ScriptTools
                 //if it's empty and a command will be added
             if (this.identity < 0 && identity >= 0)
             {
+                int oldIdentity = this.identity, oldScriptNum = scriptNum;
                 this.identity = identity;
                 paramCount = 0;
                 string name = "";
@@ -751,6 +753,9 @@ namespace ScriptTools
                                 , MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                             if (d == DialogResult.No)
                             {
+                                // The slot stays as it was.
+                                this.identity = oldIdentity;
+                                scriptNum = oldScriptNum;
                                 decompileDisplay.AutoScrollPosition = new Point(x, y);
                                 return;
                             }
@@ -911,6 +916,14 @@ namespace ScriptTools
                         }
                     }
                 }
+                // A reference keeps the reference kind and lists the globals or scripts of the
+                // slot's type.
+                else if (identity < -1)
+                {
+                    int save = this.valueType;
+                    this.loadValues(identity);
+                    this.valueType = save;
+                }
                 else
                     this.loadValues(valueType);
                 this.Text = "";
@@ -962,7 +975,7 @@ namespace ScriptTools
                     // Keeping s when the next entry shares the identity makes the following
                     // makeCommand pick the next overload. Past the last overload, scriptNum is
                     // reset to -1, so the search starts again from the first one.
-                    if (ScriptDatabaseInfo.Entries[s + 1].Identity == identity)
+                    if (s + 1 < ScriptDatabaseInfo.Entries.Count && ScriptDatabaseInfo.Entries[s + 1].Identity == identity)
                         this.scriptNum = s;
                     else
                         this.scriptNum = -1;

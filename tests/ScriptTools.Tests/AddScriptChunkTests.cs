@@ -62,5 +62,12 @@ public class AddScriptChunkTests
         Assert.Equal(header.fileSize - header.indexOffset - header.metaStart, header.metaSize);
         Assert.Equal(0, header.metaSize % 512);
         form.Close();
+
+        // A map without globals takes the new script after its last script's tree.
+        form = Ui.Open(TestMap.Build(globals: 0));
+        Ui.Click(Ui.Field<ToolStripMenuItem>(form, "addScriptChunkToolStripMenuItem"));
+        Assert.Equal("blank - startup", Ui.Rows(form).Last());
+        Assert.Equal(30, ScriptListForm.scripts[2].ChunkNumber);
+        form.Close();
     }
 }

@@ -63,6 +63,15 @@ public class ConstructorTests
         Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
         Assert.Equal(before, Tree(0));
         c.Close();
+
+        // So does a call whose last argument is a static script call.
+        info = ScriptEditorForm.comp("(script startup main (begin (begin (print \"hello\") (helper)) (sleep g_count)))", size[0]);
+        ScriptEditorForm.writeScript(0, size[0], size[1], size[2], info);
+        before = Tree(0);
+        c = Open(form, 0, "constructorToolStripMenuItem");
+        Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
+        Assert.Equal(before, Tree(0));
+        c.Close();
         form.Close();
     }
 
@@ -86,6 +95,7 @@ public class ConstructorTests
     [Fact]
     public void DragDropBuildsAScriptThatCompilesIntoTheMap()
     {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.StartupPath, "db.txt"), "");
         var form = Ui.Open(TestMap.Build());
         ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
         var c = Open(form, 1, "constructorToolStripMenuItem4");
@@ -104,6 +114,16 @@ public class ConstructorTests
         Drop(Box(c, 3), "-1");
         Assert.Equal("1:1:(script 2:2:( 2:3:begin - void 3:4:( 3:5:print - void 4:6:<string> 5:4:) 6:4: 7:2:) 8:1:)", Rows(c));
         Drop(Box(c, 3), "22");
+        // sleep, the last command in the database, dropped again; print refused for a short.
+        string rows = Rows(c);
+        Drop(Box(c, 3), "22");
+        Assert.Equal(rows, Rows(c));
+        Ui.Reply = "No";
+        Drop(Box(c, 4), "55");
+        Ui.Reply = null;
+        Drop(Box(c, 4), "-1");
+        Assert.Equal("Return type does not match value.\nProceed anyway?", Ui.Messages.Last());
+        Assert.Equal(rows, Rows(c));
         Box(c, 2).Text = "bye";
         Box(c, 4).Text = "seven";
         Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
@@ -113,6 +133,13 @@ public class ConstructorTests
         Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
         Assert.Equal("Compile successful!", Ui.Messages.Last());
         Assert.Equal("(script static helper \r\n  (begin \r\n   (print \"bye\") \r\n   (sleep 7)\r\n  )\r\n)", ScriptEditorForm.Decompile(ScriptListForm.scripts[1]));
+
+        // A static script call dropped on the command in begin lists the static scripts.
+        Drop(Box(c, 1), "-3");
+        Assert.Equal(new[] { "helper" }, Box(c, 1).Items.Cast<object>().Select(o => o.ToString()));
+        Box(c, 1).SelectedIndex = 0;
+        Ui.Click(Ui.Field<ToolStripMenuItem>(c, "compileToolStripMenuItem"));
+        Assert.Equal("(script static helper (begin (helper) (sleep 7) ) )", System.Text.RegularExpressions.Regex.Replace(ScriptEditorForm.Decompile(ScriptListForm.scripts[1]), @"\s+", " "));
         c.Close();
         form.Close();
     }
@@ -151,6 +178,11 @@ public class ConstructorTests
         Assert.Equal(1, node.Int);
         Assert.True(ScriptEditorForm.getvalue(ref node, 10, "helper"));
         Assert.Equal(1, node.Int);
+        // The first trigger volume and the script at entry 0 are values too.
+        node = new ScriptExpression();
+        Assert.True(ScriptEditorForm.getvalue(ref node, 13, "volume_a"));
+        Assert.True(ScriptEditorForm.getvalue(ref node, 10, "main"));
+        Assert.Equal(0, node.Int);
 
         Ui.OnDialog = f => { ((ConstructBoxInfo)f).cboTypes.Text = "short"; ((ConstructBoxInfo)f).btnOK.PerformClick(); };
         Ui.Run(() => box.ConstructBox_MouseClick(box, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0)));

@@ -32,11 +32,27 @@ public class MainWindowTests
     }
 
     [Fact]
-    public void OpenRefusesAMapWhoseTagThreeIsNotScnr()
+    public void OpenRefusesAMapWhoseTagThreeIsNotScnrOrWhoseScriptsDoNotRead()
     {
-        var form = Ui.Open(TestMap.Build("matg"));
-        Assert.Equal(new[] { "Invalid map!" }, Ui.Messages);
-        Assert.Empty(Ui.Rows(form));
+        string path = TestMap.Build();
+        var form = Ui.Open(path);
+        var open = Ui.Field<ToolStripMenuItem>(form, "openToolStripMenuItem");
+        var close = Ui.Field<ToolStripMenuItem>(form, "closeMapToolStripMenuItem");
+        // A script type past the six names fails the reading of the second script entry.
+        int type = ScriptOffsetInfo.ScriptsOffset + 40 + 32;
+        Ui.Click(close);
+        byte[] bytes = File.ReadAllBytes(path);
+        bytes[type] = 9;
+        File.WriteAllBytes(path, bytes);
+        foreach (string refused in new[] { TestMap.Build("matg"), path })
+        {
+            Ui.Click(open, TestMap.Build());
+            Ui.Click(open, refused);
+            Assert.Empty(Ui.Rows(form));
+            Assert.Empty(Maps.map);
+            Ui.Click(close);
+        }
+        Assert.Equal(new[] { "Invalid map!", "Error! No scripts!" }, Ui.Messages);
         form.Close();
     }
 }

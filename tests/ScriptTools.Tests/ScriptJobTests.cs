@@ -48,21 +48,31 @@ public class ScriptJobTests
     public void DecompilePlaintextShowsTheScriptAndSavesItsSignatures()
     {
         string dbPath = Path.Combine(Application.StartupPath, "db.txt");
-        File.WriteAllText(dbPath, "100\tvoid\tobject_destroy\t\tobject_list\n" + new string('x', 400) + "\n");
+        File.WriteAllText(dbPath, "100\tvoid\tobject_destroy\t\tobject_list\n101\tvoid\tunit_seat\t\tvehicle_seat\n" +
+            "300\tscript_object\tpick\t\tshort\n300\tscript_vehicle\tpick\t\tshort\n" + new string('x', 400) + "\n");
         var form = Ui.Open(TestMap.Build());
         Assert.Equal(Main("(print \"hello\") \r\n   (sleep g_count)"), Decompile(form, 0));
         string db = File.ReadAllText(dbPath);
         Assert.Contains("22\tvoid\tsleep\t\tshort", db);
         Assert.Contains("55\tvoid\tprint\t\tstring", db);
         Assert.Contains("100\tvoid\tobject_destroy\t\tobject_list", db);
+        // Overloads sort by return type, script_object after every type but object_list.
+        Assert.Matches("300\tscript_vehicle\tpick\t\tshort\r?\n300\tscript_object\tpick", db);
         Assert.DoesNotContain("xxx", db);
         Assert.True(File.Exists(Path.Combine(Application.StartupPath, "log.txt")));
 
-        // An object name compiles to its index in the object-name block (count at scnr+72).
-        Compile(form, 0, Main("(object_destroy door)"));
+        // An object name compiles to its index in the object-name block (count at scnr+72), and a
+        // movement constant to its own value.
+        Compile(form, 0, Main("(object_destroy door) \r\n   (sleep ai_movement_patrol) \r\n   (unit_seat seat_c) \r\n   (unit_seat seat_a) \r\n   (unit_seat seat_b)"));
         int value = ScriptOffsetInfo.ScriptSyntaxDataStart + (ScriptListForm.scripts[0].ChunkNumber + 4) * 20 + 16;
         Maps.map[0].BR.BaseStream.Position = value;
         Assert.Equal(1, Maps.map[0].BR.ReadInt16());
+        Maps.map[0].BR.BaseStream.Position = value + 3 * 20;
+        Assert.Equal(0x8330, Maps.map[0].BR.ReadUInt16());
+        // Values of types without a name go to log.txt, names of a type in descending order.
+        Decompile(form, 0);
+        string log = File.ReadAllText(Path.Combine(Application.StartupPath, "log.txt"));
+        Assert.Matches("^12\tseat_c\t12\t0 0 0 0 \r?\n12\tseat_b\t.*\r?\n12\tseat_a\t", log);
         form.Close();
     }
 
@@ -95,13 +105,19 @@ public class ScriptJobTests
     [Fact]
     public void CompilePlaintextRefusesBadTextAndWritesNothing()
     {
+        File.WriteAllText(Path.Combine(Application.StartupPath, "db.txt"), "33\tvoid\teffect_new\t\teffe\n140\tvoid\tai_place\t\tai\n");
         string path = TestMap.Build();
         var form = Ui.Open(path);
         string before = DecompileAll(form);
         Compile(form, 0, "(global short g_count 6)");
         Compile(form, 0, Main("(frobnicate 1)"));
         Compile(form, 0, "(macro startup main (begin (sleep 1)))");
-        Assert.Equal(new[] { "Don't compile globals here!", "Unknown Script:\nfrobnicate", "Error!  Invalid header!" }, Ui.Messages.ToArray());
+        // A squad or tag of no such name, or a script whose type no overload takes.
+        Compile(form, 0, Main("(ai_place nobody)"));
+        Compile(form, 0, Main("(effect_new objects\\chief)"));
+        Compile(form, 0, Main("(sleep (helper))"));
+        Assert.Equal(new[] { "Don't compile globals here!", "Unknown Script:\nfrobnicate", "Error!  Invalid header!",
+            "Invalid Parameters\nnobody\nai_place", "Invalid Parameters\nobjects\\chief\neffect_new", "Invalid Parameters\nsleep" }, Ui.Messages.ToArray());
         Assert.Equal(before, DecompileAll(form));
         form.Close();
     }
@@ -126,7 +142,9 @@ public class ScriptJobTests
         Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
         File.WriteAllText(file, "(global short g_count 5)\r\n(script static helper (begin (sleep 30)))\r\n(global short g_extra 1)");
         Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
-        Assert.Equal(new[] { "Add more script chunks!", "Add more global chunks!" }, Ui.Messages);
+        File.WriteAllText(file, all.Replace("(sleep g_count)", "(sleep g_count"));
+        Ui.Click(Item<ToolStripMenuItem>(form, "compileAllToolStripMenuItem"), file);
+        Assert.Equal(new[] { "Add more script chunks!", "Add more global chunks!", "Error!  Unmatched parenthesis!" }, Ui.Messages);
         Assert.Equal("main", ScriptListForm.scripts[0].Name);
         Assert.Equal(all, DecompileAll(form));
         Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
@@ -136,24 +154,32 @@ public class ScriptJobTests
     [Fact]
     public void GlobalsGridWritesNamesTypesAndValues()
     {
-        string path = TestMap.Build();
+        string path = TestMap.Build(globals: 2);
         var form = Ui.Open(path);
+        string main = ScriptEditorForm.Decompile(ScriptListForm.scripts[0]);
         Ui.Click(Item<ToolStripMenuItem>(form, "globalsToolStripMenuItem"));
         var editor = Application.OpenForms.OfType<ScriptGlobalEditorForm>().Last();
         var grid = Item<DataGridView>(editor, "globalGrid");
         Assert.Equal(new object[] { "g_count", "short", "5" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+        // Sorted by name, g_count stands in the second row.
+        grid.Sort(grid.Columns[0], System.ComponentModel.ListSortDirection.Ascending);
         var edit = typeof(ScriptGlobalEditorForm).GetMethod("globalGrid_CellEndEdit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        Action<int, string> set = (column, value) => { grid.Rows[0].Cells[column].Value = value; Ui.Run(() => edit.Invoke(editor, new object[] { grid, new DataGridViewCellEventArgs(column, 0) })); };
-        set(2, "12");
-        set(2, "twelve");
-        set(0, "g_total");
-        set(1, "int");
-        Assert.Equal("Invalid Global value!", Ui.Messages.Single());
+        Action<int, int, string> set = (row, column, value) => { grid.Rows[row].Cells[column].Value = value; Ui.Run(() => edit.Invoke(editor, new object[] { grid, new DataGridViewCellEventArgs(column, row) })); };
+        set(1, 2, "12");
+        set(1, 2, "twelve");
+        set(1, 0, null);
+        set(1, 0, "g_total");
+        set(1, 1, "int");
+        // A value may not take the nodes of main's tree, which starts three after g_a's.
+        set(0, 2, "(begin (sleep 1) (sleep 2))");
+        Assert.Equal(new[] { "Invalid Global value!", "Not enough free chunks!" }, Ui.Messages);
         editor.Close();
         Ui.Click(Item<ToolStripMenuItem>(form, "closeMapToolStripMenuItem"));
         form = Ui.Open(path);
         Assert.Equal("g_total", ScriptListForm.globals[0].Name);
         Assert.Equal("(global int g_total 12)", ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[0]));
+        Assert.Equal("(global bool g_a True)", ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[1]));
+        Assert.Equal(main, ScriptEditorForm.Decompile(ScriptListForm.scripts[0]));
         form.Close();
     }
 

@@ -65,14 +65,18 @@ public static class TestMap
         return all.ToArray();
     }
 
-    /// <summary>The syntax nodes, laid out as Compile All lays them: four free nodes before each tree.</summary>
-    static byte[] Nodes(bool third)
+    /// <summary>
+    /// The syntax nodes, laid out as Compile All lays them: four free nodes before each tree; a
+    /// second global's single node stands at 6.
+    /// </summary>
+    static byte[] Nodes(bool third, bool second)
     {
         byte[] free = new byte[20];
         for (int i = 2; i < 20; i++) free[i] = 0xBA;
         var nodes = new byte[NodeCount][];
         for (int i = 0; i < NodeCount; i++) nodes[i] = free;
         nodes[4] = Node(4, 7, 7, 9, -1, null, new byte[] { 5, 0, 0xFF, 0xFF });
+        if (second) nodes[6] = Node(6, 5, 5, 9, -1, null, new byte[] { 1, 0xFF, 0xFF, 0xFF });
         nodes[9] = Call(9, 0, -1);
         nodes[10] = Name(10, 0, "begin", 11);
         nodes[11] = Call(11, Print, 14);
@@ -140,9 +144,10 @@ public static class TestMap
 
     /// <summary>
     /// Writes the map to a new file and returns its path. Shuffled, its scripts are later, boss and
-    /// intro, whose orders in the file, by chunk and by name all differ.
+    /// intro, whose orders in the file, by chunk and by name all differ. Its global block holds
+    /// g_count and g_a (a bool) and counts the first globals of them.
     /// </summary>
-    public static string Build(string scnrClass = "scnr", bool shuffled = false)
+    public static string Build(string scnrClass = "scnr", bool shuffled = false, int globals = 1)
     {
         var strData = new List<byte>();
         foreach (string s in Strings) { strData.AddRange(Encoding.ASCII.GetBytes(s)); strData.Add(0); }
@@ -166,11 +171,11 @@ public static class TestMap
                 .Block(0x1B0, strData.Count, strData.ToArray())
                 .Block(0x1B8, shuffled ? 3 : 2, shuffled ? Concat(Entry("later", 1, 4, 21), Entry("boss", 4, 4, 30), Entry("intro", 0, 4, 9))
                     : Concat(Entry("main", 0, 4, 9), Entry("helper", 3, 4, 21)))
-                .Block(0x1C0, 1, Entry("g_count", 7, 0, 4))
+                .Block(0x1C0, globals, Concat(Entry("g_count", 7, 0, 4), Entry("g_a", 5, 0, 6)))
                 .Block(0x1E0, 2, Concat(new byte[4], Named(56, "flag_a", "flag_b")).Take(112).ToArray())
                 .Block(0x1F0, 1, title)
                 .Block(0x210, 1, bsp)
-                .Block(0x238, NodeCount, Nodes(shuffled))
+                .Block(0x238, NodeCount, Nodes(shuffled, globals > 1))
                 .Block(0x240, 1, Named(124, "attack")),
             new Tag("hudg", @"ui\hud\default", 0x130).Block(0x124, 2, Named(104, "nav_a", "nav_b")),
             new Tag("char", @"ai\all", 0x60).Block(0x54, 2, Named(32, "guard", "patrol")),

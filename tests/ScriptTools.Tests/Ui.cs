@@ -18,6 +18,8 @@ public static class Ui
     public static List<string> Messages = new List<string>();
     /// <summary>Answers any other modal window of the program.</summary>
     public static Action<Form> OnDialog;
+    /// <summary>The button that answers a message box; without it the box is closed.</summary>
+    public static string Reply;
     static Queue<string> paths = new Queue<string>();
     static Form clicking;
 
@@ -50,7 +52,9 @@ public static class Ui
             if (f.GetType().Name == "MessageBoxForm")
             {
                 Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
-                f.Close();
+                Button reply = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == Reply);
+                if (reply != null) reply.PerformClick();
+                else f.Close();
             }
             else if (f.Modal && OnDialog != null && f.GetType().Assembly == typeof(ScriptListForm).Assembly)
                 OnDialog(f);
