@@ -555,10 +555,9 @@ namespace ScriptTools
 					lookforstring = script.Substring(start, end - start);
 				}
                 
-                float justfortesting;
                 // Numbers and booleans get no string-table entry. Every other token gets an offset
                 // and is added to the table if new.
-                if (lookforstring != "(" && !float.TryParse(lookforstring, out justfortesting) && !bool.TryParse(lookforstring, out _))
+                if (lookforstring != "(" && !float.TryParse(lookforstring, out _) && !bool.TryParse(lookforstring, out _))
 				{
 					current.StringOffset = getStringPointer(lookforstring);
 				}
@@ -682,13 +681,13 @@ namespace ScriptTools
                                         {
                                             break;
                                         }
-                                        bool dumby2 = getvalue(ref current, param, lookforstring);
+                                        bool parsed = getvalue(ref current, param, lookforstring);
                                         if (current == null)
                                         {
                                             MessageBox.Show("Problem with the script!");
                                             return null;
                                         }
-                                        else if (dumby2)
+                                        else if (parsed)
                                         {
                                             break;
                                         }
@@ -750,77 +749,77 @@ namespace ScriptTools
 			for (int i = 0; i < Chunks.Count; i++)
 			{
                 ScriptExpression write = Chunks[i];
-				byte[] dumby = new byte[20];
+				byte[] record = new byte[20];
 				
 				//index
-				byte[] hexdumby = System.BitConverter.GetBytes(write.ExpressionIndex);
-				dumby[0] = hexdumby[0];
-				dumby[1] = hexdumby[1];
+				byte[] fieldBytes = System.BitConverter.GetBytes(write.ExpressionIndex);
+				record[0] = fieldBytes[0];
+				record[1] = fieldBytes[1];
 				
 				//identity
-				hexdumby = System.BitConverter.GetBytes(write.Identity);
-				dumby[2] = hexdumby[0];
-				dumby[3] = hexdumby[1];
+				fieldBytes = System.BitConverter.GetBytes(write.Identity);
+				record[2] = fieldBytes[0];
+				record[3] = fieldBytes[1];
 
                 //type
-                hexdumby = System.BitConverter.GetBytes(write.ValueType);
-				dumby[4] = hexdumby[0];
-				dumby[5] = hexdumby[1];
+                fieldBytes = System.BitConverter.GetBytes(write.ValueType);
+				record[4] = fieldBytes[0];
+				record[5] = fieldBytes[1];
 
                 //expression type
-				hexdumby = System.BitConverter.GetBytes(write.ExpressionType);
-				dumby[6] = hexdumby[0];
-				dumby[7] = hexdumby[1];
+				fieldBytes = System.BitConverter.GetBytes(write.ExpressionType);
+				record[6] = fieldBytes[0];
+				record[7] = fieldBytes[1];
 				
 				//sibling chunk
                 if (write.Sibling == null)
 				{
-					dumby[8] = 0xFF;
-					dumby[9] = 0xFF;
-					dumby[10] = 0xFF;
-					dumby[11] = 0xFF;
+					record[8] = 0xFF;
+					record[9] = 0xFF;
+					record[10] = 0xFF;
+					record[11] = 0xFF;
 				}
 				else
 				{
-					hexdumby = System.BitConverter.GetBytes(write.Sibling.ChunkNumber);
-					dumby[8] = hexdumby[0];
-					dumby[9] = hexdumby[1];
+					fieldBytes = System.BitConverter.GetBytes(write.Sibling.ChunkNumber);
+					record[8] = fieldBytes[0];
+					record[9] = fieldBytes[1];
 					           
 					//index
-					hexdumby = System.BitConverter.GetBytes(write.Sibling.ExpressionIndex);
-					dumby[10] = hexdumby[0];
-					dumby[11] = hexdumby[1];
+					fieldBytes = System.BitConverter.GetBytes(write.Sibling.ExpressionIndex);
+					record[10] = fieldBytes[0];
+					record[11] = fieldBytes[1];
 				}
 				
 				//string
                 byte[] offsetHex = System.BitConverter.GetBytes(write.StringOffset);
-				dumby[12] = offsetHex[0];
-				dumby[13] = offsetHex[1];
-				dumby[14] = offsetHex[2];
-				dumby[15] = offsetHex[3];
+				record[12] = offsetHex[0];
+				record[13] = offsetHex[1];
+				record[14] = offsetHex[2];
+				record[15] = offsetHex[3];
 				
                 if (write.Child != null)
 				{
 					//child chunk
-					hexdumby = System.BitConverter.GetBytes(write.Child.ChunkNumber);
-					dumby[16] = hexdumby[0];
-					dumby[17] = hexdumby[1];
+					fieldBytes = System.BitConverter.GetBytes(write.Child.ChunkNumber);
+					record[16] = fieldBytes[0];
+					record[17] = fieldBytes[1];
 					
 					//index
-					hexdumby = System.BitConverter.GetBytes(write.Child.ExpressionIndex);
-					dumby[18] = hexdumby[0];
-					dumby[19] = hexdumby[1];
+					fieldBytes = System.BitConverter.GetBytes(write.Child.ExpressionIndex);
+					record[18] = fieldBytes[0];
+					record[19] = fieldBytes[1];
 				}
 				else
 				{
-                    dumby[16] = write.Hex[0];
-                    dumby[17] = write.Hex[1];
-                    dumby[18] = write.Hex[2];
-                    dumby[19] = write.Hex[3];
+                    record[16] = write.Hex[0];
+                    record[17] = write.Hex[1];
+                    record[18] = write.Hex[2];
+                    record[19] = write.Hex[3];
 				}
 				for (int j = 0; j < 20; j++)
 				{
-					info.syntax.Add(dumby[j]);
+					info.syntax.Add(record[j]);
 				}
 			}
 
@@ -939,9 +938,9 @@ namespace ScriptTools
 							break;
 						case 7:
 							chunk.Int = int.Parse(command);
-                            byte[] mhggg = System.BitConverter.GetBytes(chunk.Int);
+                            byte[] intBytes = System.BitConverter.GetBytes(chunk.Int);
                             // Integers keep only their low two bytes; the upper two are FF.
-                            chunk.Hex = new byte[4] { mhggg[0], mhggg[1], 0xFF, 0xFF };
+                            chunk.Hex = new byte[4] { intBytes[0], intBytes[1], 0xFF, 0xFF };
                             break;
 						case 8:
 							chunk.Long = long.Parse(command);
@@ -961,9 +960,9 @@ namespace ScriptTools
 			{
 				if (param == 2 || (param >= 9 && param <= 13) || param == 16 || param == 19 || param == 21 || param == 26 || param == 28 || (param >= 31 && param <= 41) || param == 44 || param == 45)
 				{
-					TagMeta dumby = new TagMeta();
+					TagMeta scenario = new TagMeta();
 					// Tag 3 supplies the block offsets used below.
-					dumby.ReadMetaFromMap(3, 0, false);
+					scenario.ReadMetaFromMap(3, 0, false);
 					
 					chunk.String = command;
                     if (param == 2)
@@ -1024,7 +1023,7 @@ namespace ScriptTools
 						// Each block is a count followed by a pointer; subtracting SecondaryMagic
 						// gives the file position. Elements here are 68 bytes: a 2-byte name id,
 						// then 66 bytes skipped.
-						BR.BaseStream.Position = dumby.offset + 264;
+						BR.BaseStream.Position = scenario.offset + 264;
 						int count = BR.ReadInt32();
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 						bool found = false;
@@ -1054,7 +1053,7 @@ namespace ScriptTools
 					else if (param == 16)
 					{
 						// Same layout with 36-byte elements: 2 bytes of name id plus 34 skipped.
-						BR.BaseStream.Position = dumby.offset + 496;
+						BR.BaseStream.Position = scenario.offset + 496;
 						int count = BR.ReadInt32();
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 						bool found = false;
@@ -1106,7 +1105,7 @@ namespace ScriptTools
 								command = split[0];
 							}
 							
-							BR.BaseStream.Position = dumby.offset + 352;
+							BR.BaseStream.Position = scenario.offset + 352;
 							int count = BR.ReadInt32();
 							BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 							for(int i = 0; i < count; i++)
@@ -1148,8 +1147,8 @@ namespace ScriptTools
 											if(sName == split[1])
 											{
 												byte[] actorNum = BitConverter.GetBytes(i);
-												byte[] varientNum = BitConverter.GetBytes(j);
-												chunk.Hex = new byte[] {actorNum[0], actorNum[1], varientNum[0], 0xC0};
+												byte[] variantNum = BitConverter.GetBytes(j);
+												chunk.Hex = new byte[] {actorNum[0], actorNum[1], variantNum[0], 0xC0};
 												break;
 											}
 											// Variant elements are 100 bytes: a 32-byte name plus
@@ -1167,7 +1166,7 @@ namespace ScriptTools
 							}
 							
 							// Squads are searched after actors, and a squad match overwrites Hex.
-							BR.BaseStream.Position = dumby.offset + 344;
+							BR.BaseStream.Position = scenario.offset + 344;
 							count = BR.ReadInt32();
 							BR.BaseStream.Position = (uint)(BR.ReadUInt32() - map.SecondaryMagic);
 							for(int i = 0; i < count; i++)
@@ -1200,7 +1199,7 @@ namespace ScriptTools
 					}
 					else if (param == 26)
 					{
-						int enumNum = 0;
+						int tagIdent = 0;
 						bool found = false;
 						// A name containing a backslash must equal a full tag name. Otherwise only
 						// the last path part of sbsp tags is compared.
@@ -1210,7 +1209,7 @@ namespace ScriptTools
 							{
 								if(map.FileNames.Name[j] == command)
 								{
-									enumNum = map.MetaInfo.Ident[j];
+									tagIdent = map.MetaInfo.Ident[j];
 									break;
 								}
 							}
@@ -1222,16 +1221,16 @@ namespace ScriptTools
 							{
 								if(map.MetaInfo.TagType[j] == "sbsp")
 								{
-									string[] maybeThis = map.FileNames.Name[j].Split('\\');
-									if (maybeThis[maybeThis.Length - 1] == command)
+									string[] pathParts = map.FileNames.Name[j].Split('\\');
+									if (pathParts[pathParts.Length - 1] == command)
 									{
-										enumNum = map.MetaInfo.Ident[j];
+										tagIdent = map.MetaInfo.Ident[j];
 										break;
 									}
 								}
 							}
 						}
-						BR.BaseStream.Position = dumby.offset + 528;
+						BR.BaseStream.Position = scenario.offset + 528;
 						int count = BR.ReadInt32();
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 						for(int i = 0; i < count; i++)
@@ -1239,7 +1238,7 @@ namespace ScriptTools
 							// Each 68-byte element holds the tag ident at byte 20; the loop skips
 							// 20, reads 4 and skips 44.
 							BR.BaseStream.Position += 20;
-							if (BR.ReadInt32() == enumNum)
+							if (BR.ReadInt32() == tagIdent)
 							{
 								chunk.Int = i;
 								chunk.Hex = BitConverter.GetBytes(i);
@@ -1257,7 +1256,7 @@ namespace ScriptTools
 					{
 						// The "mode" or "mode/state" form: a single part sets the mode byte only.
 						string[] parts = command.Split('/');
-						BR.BaseStream.Position = dumby.offset + 476;
+						BR.BaseStream.Position = scenario.offset + 476;
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 						int count = BR.ReadInt32();
 						BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
@@ -1323,7 +1322,7 @@ namespace ScriptTools
 						}
 						else
 						{
-							BR.BaseStream.Position = dumby.offset + 72;
+							BR.BaseStream.Position = scenario.offset + 72;
 							int count = BR.ReadInt32();
 							BR.BaseStream.Position = BR.ReadUInt32() - map.SecondaryMagic;
 							for (int i = 0; i < count; i++)
@@ -1681,42 +1680,42 @@ namespace ScriptTools
                 // The move is bounded by scanning forward from the highest script's first record
                 // to the first record whose first two bytes are zero. That record is taken as the
                 // end of the used data; if none is found, that script's chunk number is used.
-                int chunkCount = 0;
+                int highestChunk = 0;
                 foreach (Script s in ScriptListForm.scripts)
-                    chunkCount = Math.Max(chunkCount, s.ChunkNumber);
-                int num = chunkCount;
-                TagMeta MetaInfo = new TagMeta();
-                MetaInfo.ReadMetaFromMap(3, 0, false);
+                    highestChunk = Math.Max(highestChunk, s.ChunkNumber);
+                int lastRecord = highestChunk;
+                TagMeta scenario = new TagMeta();
+                scenario.ReadMetaFromMap(3, 0, false);
                 // The record count limiting the scan is read from tag 3 at meta offset 568.
-                BR.BaseStream.Position = MetaInfo.offset + 568;
+                BR.BaseStream.Position = scenario.offset + 568;
                 int count = BR.ReadInt32();
 
-                for (int i = chunkCount; i < count; i++)
+                for (int i = highestChunk; i < count; i++)
                 {
                     BR.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (i * 20);
                     if (BR.ReadInt16() == 0)
                     {
-                        num = i;
+                        lastRecord = i;
                         break;
                     }
                 }
 
                 // Records are copied from the end backwards, so shifting forward by offsetDiff
                 // never overwrites a record that has not been read yet.
-                for (int m = num; m >= start; m--)
+                for (int m = lastRecord; m >= start; m--)
                 {
                     BR.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + m * 20;
-                    byte[] dumby = BR.ReadBytes(20);
+                    byte[] record = BR.ReadBytes(20);
 
-                    byte[] hexdumby;
-                    ushort identity = System.BitConverter.ToUInt16(dumby, 0);
+                    byte[] fieldBytes;
+                    ushort expressionIndex = System.BitConverter.ToUInt16(record, 0);
 
                     // Free records (index zero) are moved unchanged, because they hold no
                     // references.
-                    if (identity == 0)
+                    if (expressionIndex == 0)
                     {
                         BW.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + m * 20 + offsetDiff;
-                        BW.Write(dumby);
+                        BW.Write(record);
                         continue;
                     }
                     else
@@ -1725,24 +1724,24 @@ namespace ScriptTools
 						{
 							// Every stored reference shifts by the same number of records,
 							// offsetDiff / 20; 40 bytes moves each one by 2.
-							identity += (ushort)(offsetDiff / 20);
+							expressionIndex += (ushort)(offsetDiff / 20);
 						}
 						catch
 						{
-							identity = (ushort)(identity + (offsetDiff / 20) - 0x010000);
+							expressionIndex = (ushort)(expressionIndex + (offsetDiff / 20) - 0x010000);
 						}
-                        hexdumby = System.BitConverter.GetBytes(identity);
-                        hexdumby.CopyTo(dumby, 0);
+                        fieldBytes = System.BitConverter.GetBytes(expressionIndex);
+                        fieldBytes.CopyTo(record, 0);
 
-                        short curChunk = System.BitConverter.ToInt16(dumby, 8);
+                        short curChunk = System.BitConverter.ToInt16(record, 8);
                         // A sibling of -1 means none, and it must stay -1 rather than be shifted.
                         if (curChunk != -1)
                         {
                             curChunk += (short)(offsetDiff / 20);
-                            hexdumby = System.BitConverter.GetBytes(curChunk);
-                            hexdumby.CopyTo(dumby, 8);
+                            fieldBytes = System.BitConverter.GetBytes(curChunk);
+                            fieldBytes.CopyTo(record, 8);
 
-                            ushort index = System.BitConverter.ToUInt16(dumby, 10);
+                            ushort index = System.BitConverter.ToUInt16(record, 10);
 							try
 							{
 								index += (ushort)(offsetDiff / 20);
@@ -1751,19 +1750,19 @@ namespace ScriptTools
 							{
 								index = (ushort)(index + (offsetDiff / 20) - 0x010000);
 							}
-                            hexdumby = System.BitConverter.GetBytes(index);
-                            hexdumby.CopyTo(dumby, 10);
+                            fieldBytes = System.BitConverter.GetBytes(index);
+                            fieldBytes.CopyTo(record, 10);
                         }
 
-                        byte type = dumby[6];
+                        byte type = record[6];
                         // Only group records (type 8 and 10) hold a child chunk and index in bytes
                         // 16-19. Other records keep value bytes there, which must not be shifted.
                         if (type == 8 || type == 10) //child chunk & index
 						{
-                            hexdumby = System.BitConverter.GetBytes((short)(System.BitConverter.ToInt16(dumby, 16) + (short)(offsetDiff / 20)));
-                            hexdumby.CopyTo(dumby, 16);
+                            fieldBytes = System.BitConverter.GetBytes((short)(System.BitConverter.ToInt16(record, 16) + (short)(offsetDiff / 20)));
+                            fieldBytes.CopyTo(record, 16);
 							
-							ushort index = System.BitConverter.ToUInt16(dumby, 18);
+							ushort index = System.BitConverter.ToUInt16(record, 18);
 							try
 							{
 								index += (ushort)(offsetDiff / 20);
@@ -1772,12 +1771,12 @@ namespace ScriptTools
 							{
 								index = (ushort)(index + (offsetDiff / 20) - 0x010000);
 							}
-							hexdumby = System.BitConverter.GetBytes(index);
-							hexdumby.CopyTo(dumby, 18);
+							fieldBytes = System.BitConverter.GetBytes(index);
+							fieldBytes.CopyTo(record, 18);
                         }
 
                         BW.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + m * 20 + offsetDiff;
-                        BW.Write(dumby);
+                        BW.Write(record);
                     }
                 }
 
@@ -1868,14 +1867,11 @@ namespace ScriptTools
 
             int currentNumber = lowestNumber;
             int depth = 0;
-            int searches = 0;
             List<int> parents = new List<int>();
 
 			BinaryReader BR = Maps.map[0].BR;
             while (true)
             {
-                searches++;
-                
                 if (currentNumber < lowestNumber)
                 {
                     lowestNumber = currentNumber;
@@ -1945,27 +1941,27 @@ namespace ScriptTools
                 }
 			}
 
-            int i2 = 0;
-            int increment = highestNumber + 1;
+            int freeBytes = 0;
+            int nextNumber = highestNumber + 1;
             // The scan stops at the first record whose first two bytes are not zero.
             while (true)
             {
-                BR.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + increment * 20;
+                BR.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + nextNumber * 20;
                 if (BR.ReadInt16() != 0)
                 {
                     break;
                 }
                 else
                 {
-                    i2 += 20;
-                    increment++;
+                    freeBytes += 20;
+                    nextNumber++;
                 }
             }
             
-            return new int[] { lowestNumber, highestNumber, i2 };
+            return new int[] { lowestNumber, highestNumber, freeBytes };
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void compileToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // getsize must run before comp, because comp numbers the new records from the old
             // first chunk.
@@ -2027,7 +2023,7 @@ namespace ScriptTools
             this.compileToolStripMenuItem.Name = "compileToolStripMenuItem";
             this.compileToolStripMenuItem.Size = new Size(56, 20);
             this.compileToolStripMenuItem.Text = "Compile";
-            this.compileToolStripMenuItem.Click += new EventHandler(this.button1_Click);
+            this.compileToolStripMenuItem.Click += new EventHandler(this.compileToolStripMenuItem_Click);
             // 
             // ScriptEditorForm
             // 
