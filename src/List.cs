@@ -53,11 +53,11 @@ namespace ScriptTools
             this.Text = "Script Tools - " + FileName;
             
             // Find the scenario meta
-            TagMeta Tag = new TagMeta();
-            Tag.ReadMetaFromMap(3, index, false);
+            TagMeta scenario = new TagMeta();
+            scenario.ReadMetaFromMap(3, index, false);
 
             // A map without a scenario tag here is closed again and nothing is listed.
-            if (Tag.type != "scnr")
+            if (scenario.type != "scnr")
             {
                 map.CloseMap();
                 Maps.Remove(0);
@@ -68,12 +68,12 @@ namespace ScriptTools
             }
 
             listScriptNames.Items.Clear();
-            BinaryReader returnVar = map.BR;
-            returnVar.BaseStream.Position = Tag.offset + 436;
-            ScriptOffsetInfo.ScriptStringTableStart = (int)returnVar.ReadUInt32() - map.SecondaryMagic;
+            BinaryReader reader = map.BR;
+            reader.BaseStream.Position = scenario.offset + 436;
+            ScriptOffsetInfo.ScriptStringTableStart = (int)reader.ReadUInt32() - map.SecondaryMagic;
             // The pointer becomes a file offset by subtracting SecondaryMagic. An offset outside
             // the file rejects the map.
-            if (ScriptOffsetInfo.ScriptStringTableStart < 0 || ScriptOffsetInfo.ScriptStringTableStart >= returnVar.BaseStream.Length)
+            if (ScriptOffsetInfo.ScriptStringTableStart < 0 || ScriptOffsetInfo.ScriptStringTableStart >= reader.BaseStream.Length)
             {
                 map.CloseMap();
                 Maps.Remove(0);
@@ -82,33 +82,33 @@ namespace ScriptTools
                 MessageBox.Show("Invalid map!");
                 return;
             }
-            returnVar.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart;
-            string t = "";
-            byte l;
-            while (returnVar.BaseStream.Position < returnVar.BaseStream.Length)
+            reader.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart;
+            string table = "";
+            byte b;
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
             {
-                l = returnVar.ReadByte();
+                b = reader.ReadByte();
                 // Reading stops at the first byte 205 or at end of stream. ScriptStringTableEnd
                 // then points at that byte, or at the last byte if none was found.
-                if (l == 205) break;
+                if (b == 205) break;
                 // Each byte becomes the char with that code and a zero high byte, so bytes 0 to
                 // 255 map one to one.
-                t += BitConverter.ToChar(new byte[] { l, 0 }, 0);
+                table += BitConverter.ToChar(new byte[] { b, 0 }, 0);
             }
             // Empty pieces between consecutive NULs are kept, so array positions follow the NUL
             // separators.
-            stringTable = t.Split(UTF8Encoding.UTF8.GetChars(new byte[]{0}));
-            ScriptOffsetInfo.ScriptStringTableEnd = (int)returnVar.BaseStream.Position - 1;
-            returnVar.BaseStream.Position = Tag.offset + 440;
-            int scriptCount = returnVar.ReadInt32();
-            ScriptOffsetInfo.ScriptsOffset = returnVar.ReadInt32() - map.SecondaryMagic;
-            returnVar.BaseStream.Position = Tag.offset + 448;
-            int globalCount = returnVar.ReadInt32();
-            ScriptOffsetInfo.GlobalsStart = returnVar.ReadInt32() - map.SecondaryMagic;
+            stringTable = table.Split(UTF8Encoding.UTF8.GetChars(new byte[]{0}));
+            ScriptOffsetInfo.ScriptStringTableEnd = (int)reader.BaseStream.Position - 1;
+            reader.BaseStream.Position = scenario.offset + 440;
+            int scriptCount = reader.ReadInt32();
+            ScriptOffsetInfo.ScriptsOffset = reader.ReadInt32() - map.SecondaryMagic;
+            reader.BaseStream.Position = scenario.offset + 448;
+            int globalCount = reader.ReadInt32();
+            ScriptOffsetInfo.GlobalsStart = reader.ReadInt32() - map.SecondaryMagic;
             // This rejects negative counts and counts whose 40-byte entries couldn't fit in the
             // whole file, before the arrays are sized from them. For example, 100 entries need
             // 4000 bytes.
-            if (!entriesFit(returnVar.BaseStream, scriptCount) || !entriesFit(returnVar.BaseStream, globalCount))
+            if (!entriesFit(reader.BaseStream, scriptCount) || !entriesFit(reader.BaseStream, globalCount))
             {
                 map.CloseMap();
                 Maps.Remove(0);
@@ -121,33 +121,33 @@ namespace ScriptTools
             globals = new ScriptGlobal[globalCount];
 
             // This is the offset to the script syntax node dump
-            returnVar.BaseStream.Position = Tag.offset + 0x23c;
-            ScriptOffsetInfo.ScriptSyntaxDataStart = returnVar.ReadInt32() - map.SecondaryMagic;
+            reader.BaseStream.Position = scenario.offset + 0x23c;
+            ScriptOffsetInfo.ScriptSyntaxDataStart = reader.ReadInt32() - map.SecondaryMagic;
 
             try
             {
-                returnVar.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset;
+                reader.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset;
                 for (int i = 0; i < scriptNames.Length; i++)
                 {
                     scriptNames[i] = new Script { };
                     for (int j = 0; j < 32; j++)
                     {
-                        byte temp = returnVar.ReadByte();
+                        byte temp = reader.ReadByte();
                         if (temp == 0)
                         {
                             // Names occupy a fixed 32-byte field. After a NUL at position j, 31 -
                             // j bytes are still unread, so a NUL at j = 5 skips 26 and the reader
                             // always ends 32 bytes in.
-                            returnVar.BaseStream.Position += 31 - j; break;
+                            reader.BaseStream.Position += 31 - j; break;
                         }
                         scriptNames[i].Name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
                     }
                     // The name plus four 16-bit fields gives 32 + 8 = 40 bytes, the entry size
                     // that entriesFit and the write offsets assume.
-                    scriptNames[i].Type = returnVar.ReadInt16();
-                    scriptNames[i].ReturnType = returnVar.ReadInt16();
-                    scriptNames[i].ChunkNumber = returnVar.ReadInt16();
-                    scriptNames[i].ExpressionIndex = returnVar.ReadUInt16();
+                    scriptNames[i].Type = reader.ReadInt16();
+                    scriptNames[i].ReturnType = reader.ReadInt16();
+                    scriptNames[i].ChunkNumber = reader.ReadInt16();
+                    scriptNames[i].ExpressionIndex = reader.ReadUInt16();
                     listScriptNames.Items.Add(scriptNames[i].Name + " - " + ScriptTypes.Names[scriptNames[i].Type]);
                 }
             }
@@ -164,25 +164,25 @@ namespace ScriptTools
 
             try
             {
-                returnVar.BaseStream.Position = ScriptOffsetInfo.GlobalsStart;
+                reader.BaseStream.Position = ScriptOffsetInfo.GlobalsStart;
                 for (int i = 0; i < globals.Length; i++)
                 {
                     globals[i] = new ScriptGlobal { };
                     for (int j = 0; j < 32; j++)
                     {
-                        byte temp = returnVar.ReadByte();
+                        byte temp = reader.ReadByte();
                         if (temp == 0)
                         {
-                            returnVar.BaseStream.Position += 31 - j; break;
+                            reader.BaseStream.Position += 31 - j; break;
                         }
                         globals[i].Name += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
                     }
                     // The global layout is also 40 bytes; the second 16-bit field is read only to
                     // keep the stream aligned.
-                    globals[i].Type = returnVar.ReadInt16();
-                    returnVar.ReadInt16(); //unused
-                    globals[i].ChunkNumber = returnVar.ReadInt16();
-                    globals[i].ExpressionIndex = returnVar.ReadUInt16();
+                    globals[i].Type = reader.ReadInt16();
+                    reader.ReadInt16(); //unused
+                    globals[i].ChunkNumber = reader.ReadInt16();
+                    globals[i].ExpressionIndex = reader.ReadUInt16();
                 }
             }
             catch { }
@@ -305,14 +305,14 @@ namespace ScriptTools
                 }
 
                 //add the command to the DB
-                scriptDBInfo a = new scriptDBInfo
+                scriptDBInfo info = new scriptDBInfo
                 {
                     identity = FunctionNumber,
                     name = FunctionName,
                     returnType = ReturnType,
                     parameters = Params
                 };
-                scriptDBInfo.add(a);
+                scriptDBInfo.add(info);
 
                 pos = end + 1;
                 end = commands.IndexOf('\n', pos);
@@ -351,7 +351,7 @@ namespace ScriptTools
                 string line = "";
                 cpos = source.IndexOf('(', cstart);
                 if (cpos == -1 || cpos >= source.Length) break;
-                int linecount = 1;
+                int depth = 1;
                 cstart = cpos;
                 // This counts nesting depth, so the line ends at the parenthesis closing the
                 // outermost form, nested forms included.
@@ -367,9 +367,9 @@ namespace ScriptTools
                         List.globals = oldglobals;
                         return;
                     }
-                    if (source.Substring(cstart, 1) == "(") linecount++;
-                    else linecount--;
-                    if (linecount == 0) break;
+                    if (source.Substring(cstart, 1) == "(") depth++;
+                    else depth--;
+                    if (depth == 0) break;
                 }
                 line = source.Substring(cpos, cstart - cpos + 1);
 
@@ -416,7 +416,7 @@ namespace ScriptTools
             }
             // One 20-byte filler syntax node, the same size as every node the offsets below step
             // by.
-            byte[] hx = new byte[] { 0, 0, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186 };
+            byte[] freeNode = new byte[] { 0, 0, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186, 186 };
             BinaryWriter bw = Maps.map[0].BW;
             int lastSpot = 0;
             for (int i = 0; i < globals.Count; i++)
@@ -426,7 +426,7 @@ namespace ScriptTools
                 // nodes 6 to 9 get filler and the data starts 200 bytes into the syntax area.
                 int cn = List.globals[i].ChunkNumber - 4;
                 bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + cn * 20;
-                for (int k = 0; k < 4; k++) bw.Write(hx);
+                for (int k = 0; k < 4; k++) bw.Write(freeNode);
                 byte[] dat = new byte[globals[i].syntax.Count];
                 globals[i].syntax.CopyTo(dat);
                 bw.Write(dat);
@@ -442,7 +442,7 @@ namespace ScriptTools
             {
                 int cn = List.scriptNames[i].ChunkNumber - 4;
                 bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + cn * 20;
-                for (int k = 0; k < 4; k++) bw.Write(hx);
+                for (int k = 0; k < 4; k++) bw.Write(freeNode);
                 byte[] dat = new byte[scriptNames[i].syntax.Count];
                 scriptNames[i].syntax.CopyTo(dat);
                 bw.Write(dat);
@@ -462,7 +462,7 @@ namespace ScriptTools
             for (int i = lastSpot; i < maxChunk; i++)
             {
                 bw.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + i * 20;
-                bw.Write(hx);
+                bw.Write(freeNode);
             }
         }
 
