@@ -64,7 +64,7 @@ namespace ScriptTools
 
                 r.BaseStream.Position = ScriptOffsetInfo.ScriptStringTableStart;
 
-                string sbst = "";
+                string table = "";
 
                 // The string table runs up to the first 205 byte; each byte becomes one char and
                 // the table is split on NUL into names.
@@ -73,10 +73,10 @@ namespace ScriptTools
                     byte t = r.ReadByte();
                     if (t == 205)
                         break;
-                    sbst += BitConverter.ToChar(new byte[] { t, 0 }, 0).ToString();
+                    table += BitConverter.ToChar(new byte[] { t, 0 }, 0).ToString();
                 }
 
-                stringTable = sbst.Split('\0');
+                stringTable = table.Split('\0');
 
                 // Position has already moved past the 205 byte, so the end is stored as the
                 // position of that byte.
@@ -114,10 +114,10 @@ namespace ScriptTools
                 {
                     r.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset;
 
-                    for (int vm = 0; vm < scripts.Length; vm++)
+                    for (int index = 0; index < scripts.Length; index++)
                     {
-                        Script script = scripts[vm] = new Script();
-                        script.EntryNumber = vm;
+                        Script script = scripts[index] = new Script();
+                        script.EntryNumber = index;
                         // Names take a fixed 32-byte field; after a NUL at index i the rest of the
                         // field, 0x1F - i bytes, is skipped so the reader sits at the type field.
                         for (int i = 0; i < 0x20; i++)
@@ -160,9 +160,9 @@ namespace ScriptTools
                 {
                     r.BaseStream.Position = ScriptOffsetInfo.GlobalsStart;
 
-                    for (int vm = 0; vm < globals.Length; vm++)
+                    for (int index = 0; index < globals.Length; index++)
                     {
-                        globals[vm] = new ScriptGlobal();
+                        globals[index] = new ScriptGlobal();
                         for (int i = 0; i < 0x20; i++)
                         {
                             byte c = r.ReadByte();
@@ -173,13 +173,13 @@ namespace ScriptTools
                                 break;
                             }
 
-                            globals[vm].Name += BitConverter.ToChar(new byte[] { c, 0 }, 0);
+                            globals[index].Name += BitConverter.ToChar(new byte[] { c, 0 }, 0);
                         }
-                        globals[vm].Type = r.ReadInt16();
+                        globals[index].Type = r.ReadInt16();
                         // The two bytes after a global's type are read only to step over them.
                         r.ReadInt16();
-                        globals[vm].ChunkNumber = r.ReadInt16();
-                        globals[vm].ExpressionIndex = r.ReadUInt16();
+                        globals[index].ChunkNumber = r.ReadInt16();
+                        globals[index].ExpressionIndex = r.ReadUInt16();
                     }
                 }
                 catch { }
@@ -445,7 +445,7 @@ namespace ScriptTools
                 to++;
             }
 
-            byte[] mt = new byte[] { 0, 0, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA };
+            byte[] freeNode = new byte[] { 0, 0, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA, 0xBA };
 
             BinaryWriter w = Maps.map[0].BW;
             int highestcn = 0;
@@ -461,7 +461,7 @@ namespace ScriptTools
                 // Four filler chunks go before the compiled syntax, matching the 4 added to cn for
                 // every block.
                 for (int j = 0; j < 4; j++)
-                    w.Write(mt);
+                    w.Write(freeNode);
 
                 byte[] bt = new byte[globalInfos[i].syntax.Count];
                 globalInfos[i].syntax.CopyTo(bt);
@@ -486,7 +486,7 @@ namespace ScriptTools
                 w.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (chunkIndex * 20);
 
                 for (int j = 0; j < 4; j++)
-                    w.Write(mt);
+                    w.Write(freeNode);
 
                 byte[] bt = new byte[scriptInfos[i].syntax.Count];
                 scriptInfos[i].syntax.CopyTo(bt);
@@ -513,7 +513,7 @@ namespace ScriptTools
             for (int i = highestcn; i < chunkCount; i++)
             {
                 w.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (i * 20);
-                w.Write(mt);
+                w.Write(freeNode);
             }
         }
 
