@@ -31,7 +31,7 @@ namespace ScriptTools
             // Remember which tag is replaced; FixReflexives shifts only tags after this index by
             // SizeOfShift.
             TagNumber = tagnumber;
-            ArrayList abc = new ArrayList(0);
+            ArrayList metas = new ArrayList(0);
             // Every tag is loaded into memory first, because all tag data is rewritten at new
             // offsets and must not be read back after the writes start.
             for (int i = 0; i < Maps.map[mapnumber].IndexHeader.metaCount; i++)
@@ -44,13 +44,13 @@ namespace ScriptTools
                 // sbsp tags are never scanned, and FixReflexives never relocates or rewrites them.
                 if (meta.type != "sbsp")
                     ms.ScanWithIFP(ref ifp, ref meta, mapnumber);
-                abc.Add(meta);
+                metas.Add(meta);
             }
 
             TagMeta oldmeta, newmeta;
-            oldmeta = (TagMeta)abc[tagnumber];
+            oldmeta = (TagMeta)metas[tagnumber];
             newmeta = TagMetaBuilder.BuildMeta(metasplit, mapnumber);
-            abc[tagnumber] = newmeta;
+            metas[tagnumber] = newmeta;
             // Positive when the new data is larger. For example, old 0x400 and new 0x460 give
             // +0x60, and every later tag moves down by that amount.
             SizeOfShift = newmeta.size - oldmeta.size;
@@ -59,7 +59,7 @@ namespace ScriptTools
 
             // The map must be open for writing before the rewrite; it is closed again once the
             // headers are fixed.
-            FixReflexives(abc, mapnumber);
+            FixReflexives(metas, mapnumber);
             Maps.map[mapnumber].CloseMap();
             return;
         }
@@ -68,13 +68,13 @@ namespace ScriptTools
         public static void Add(int mapnumber, TagMeta meta)
         {
             TagNumber = meta.tagnumber;
-            ArrayList abc = new ArrayList(0);
+            ArrayList metas = new ArrayList(0);
 
 
             for (int i = 0; i < Maps.map[mapnumber].IndexHeader.metaCount; i++)
             {
                 if (TagNumber == i)
-                    abc.Add(meta);
+                    metas.Add(meta);
                 else
                 {
                     TagMeta curmeta = new TagMeta();
@@ -84,7 +84,7 @@ namespace ScriptTools
                     MetaScanner ms = new MetaScanner();
                     if (curmeta.type != "sbsp")
                         ms.ScanWithIFP(ref ifp, ref curmeta, mapnumber);
-                    abc.Add(curmeta);
+                    metas.Add(curmeta);
                 }
             }
             // Here the old size comes from the map's MetaInfo table, because the replacement
@@ -93,7 +93,7 @@ namespace ScriptTools
 
             Maps.map[mapnumber].OpenMap(MapTypes.Internal);
 
-            FixReflexives(abc, mapnumber);
+            FixReflexives(metas, mapnumber);
             Maps.map[mapnumber].CloseMap();
             return;
         }
@@ -212,17 +212,17 @@ namespace ScriptTools
             int mapchange = totalSizeShift - oldmetasize;
             // The same difference is applied to the file, meta and combined sizes. For example, an
             // old block of 0x5000 and a new one of 0x5200 add 0x200 to each.
-            int fileSizeOffset = Maps.map[mapnumber].MapHeader.fileSize + mapchange;
+            int newFileSize = Maps.map[mapnumber].MapHeader.fileSize + mapchange;
             Maps.map[mapnumber].BW.BaseStream.Position = 0x8;
-            Maps.map[mapnumber].BW.Write(fileSizeOffset);
-            int metaSizeOffset = Maps.map[mapnumber].MapHeader.metaSize + mapchange;
-            int combinedSizeOffset = Maps.map[mapnumber].MapHeader.combinedSize + mapchange;
+            Maps.map[mapnumber].BW.Write(newFileSize);
+            int newMetaSize = Maps.map[mapnumber].MapHeader.metaSize + mapchange;
+            int newCombinedSize = Maps.map[mapnumber].MapHeader.combinedSize + mapchange;
             // combinedSize is written directly after metaSize, at 0x1C.
             Maps.map[mapnumber].BW.BaseStream.Position = 0x18;
-            Maps.map[mapnumber].BW.Write(metaSizeOffset);
-            Maps.map[mapnumber].BW.Write(combinedSizeOffset);
+            Maps.map[mapnumber].BW.Write(newMetaSize);
+            Maps.map[mapnumber].BW.Write(newCombinedSize);
             // Trims the file when the data shrank, or extends it when the data grew.
-            Maps.map[mapnumber].FS.SetLength(fileSizeOffset);
+            Maps.map[mapnumber].FS.SetLength(newFileSize);
 
 
 
