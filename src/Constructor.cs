@@ -149,7 +149,7 @@ namespace ScriptTools
                 if (constructor == null)
                     return;
 
-                if (syntax.expType == 8 || syntax.expType == 10) // call/StartupScript
+                if (syntax.expType == (int)syntaxType.SE_FUNCTION_CALL || syntax.expType == (int)syntaxType.SE_SCRIPT_NAME) // call/StartupScript
                 {
                     // The flag is set when the call is first entered, so seeing it again means all
                     // its arguments are done. Pop the call and continue with its own sibling or
@@ -175,7 +175,7 @@ namespace ScriptTools
                                 // call box, or the same when the sibling is a static script call
                                 // (expType 10).
                                 nextIndent = constructor.indent - 1;
-                                if (syntax.expType == 10)
+                                if (syntax.expType == (int)syntaxType.SE_SCRIPT_NAME)
                                     nextIndent++;
                                 constructor.sibling = new ConstructBox(nextLine, nextIndent);
                                 constructor = constructor.sibling;
@@ -215,7 +215,7 @@ namespace ScriptTools
                         constructor.valueType = syntax.valueType;
 
                         // set constructor type
-                        if (syntax.expType == 8)
+                        if (syntax.expType == (int)syntaxType.SE_FUNCTION_CALL)
                             constructor.makeCommand(syntax.identity);
                         else
                         {
@@ -235,7 +235,7 @@ namespace ScriptTools
                         syntax = new syntaxChunk(syntax.valueChild.chunkNumber);
                     }
                 }
-                else if (syntax.expType == 9)
+                else if (syntax.expType == (int)syntaxType.SE_STRING)
                 {
                     constructor.loadValues(syntax.valueType);
                     switch (syntax.valueType)
@@ -305,7 +305,7 @@ namespace ScriptTools
                         constructor = boxList[cycleList[cycleList.Count - 1]];
                     }
                 }
-                else if (syntax.expType == 13)  // parameter/global
+                else if (syntax.expType == (int)syntaxType.SE_GLOBAL_REFERENCE)  // parameter/global
                 {
                     // check for an AI parameter
                     if ((syntax.valueType == (int)ConstructBox.valueTypes._short
@@ -431,7 +431,7 @@ namespace ScriptTools
                 switch (constructor.identity)
                 {
                     case -3:        // static script
-                        syntax.expType = 10;
+                        syntax.expType = (int)syntaxType.SE_SCRIPT_NAME;
                         // The static script's identity is the first two bytes of the selected
                         // dropdown value.
                         Int16 identity = BitConverter.ToInt16(selected.hex, 0);
@@ -445,14 +445,14 @@ namespace ScriptTools
                         syntax = new syntaxChunk();
                         syntax.chunkNumber = chunkList[chunkList.Count - 1].valueChild.chunkNumber;
                         syntax.expIndex = chunkList[chunkList.Count - 1].valueChild.expIndex;
-                        syntax.expType = 9;
+                        syntax.expType = (int)syntaxType.SE_STRING;
                         syntax.valueType = 2;
                         syntax.identity = identity;
                         syntax.scriptString = constructor.Text;
                         syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                         break;
                     case -2:        // global
-                        syntax.expType = 13;
+                        syntax.expType = (int)syntaxType.SE_GLOBAL_REFERENCE;
                         syntax.valueType = constructor.valueType;
                         syntax.identity = constructor.valueType;
                         syntax.valueHex = selected.hex;
@@ -460,7 +460,7 @@ namespace ScriptTools
                         syntax.stringPointer = ScriptEditorForm.getStringPointer(constructor.Text);
                         break;
                     case -1:        // value
-                        syntax.expType = 9;
+                        syntax.expType = (int)syntaxType.SE_STRING;
                         syntax.valueType = constructor.valueType;
                         syntax.identity = constructor.valueType;
                         if (constructor.SelectedIndex >= 0)
@@ -471,7 +471,7 @@ namespace ScriptTools
                             // A dropdown value whose text starts with "ai_" is stored as a
                             // parameter (expType 13) rather than a value.
                             if (constructor.Text.StartsWith("ai_"))     // autoconvert ai_ into parameters
-                                syntax.expType = 13;
+                                syntax.expType = (int)syntaxType.SE_GLOBAL_REFERENCE;
                         }
                         else
                         {
@@ -587,7 +587,7 @@ namespace ScriptTools
                         }
                         break;
                     default:        // scripts
-                        syntax.expType = 8;
+                        syntax.expType = (int)syntaxType.SE_FUNCTION_CALL;
                         syntax.valueType = constructor.valueType;
                         syntax.identity = constructor.identity;
                         syntax.valueChild = new scriptPointer(startChunk + chunkList.Count + 1);
@@ -596,7 +596,7 @@ namespace ScriptTools
                         syntax = new syntaxChunk();
                         syntax.chunkNumber = chunkList[chunkList.Count - 1].valueChild.chunkNumber;
                         syntax.expIndex = chunkList[chunkList.Count - 1].valueChild.expIndex;
-                        syntax.expType = 9;
+                        syntax.expType = (int)syntaxType.SE_STRING;
                         syntax.valueType = 2;
                         syntax.identity = constructor.identity;
                         if (constructor.identity < 2)
@@ -815,8 +815,8 @@ namespace ScriptTools
             // the command identity.
             TreeNode node = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
             int identity = int.Parse(node.Name);
-            ConstructBox test = (ConstructBox)sender;
-            test.makeCommand(identity);
+            ConstructBox box = (ConstructBox)sender;
+            box.makeCommand(identity);
         }
 
         private void compileToolStripMenuItem_Click(object sender, EventArgs e)
