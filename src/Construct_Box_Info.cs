@@ -299,10 +299,8 @@ namespace ScriptTools
         /// </summary>
         public syntaxChunk(int chunk)
         {
-            HaloMap.Map cur = HaloMap.Maps.map[0];
-            System.IO.BinaryReader br = cur.BR;
-            int offReader = (int)ScriptOffsetInfo.ScriptSyntaxDataStart + (chunk * 20);
-            br.BaseStream.Position = offReader;
+            System.IO.BinaryReader br = HaloMap.Maps.map[0].BR;
+            br.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (chunk * 20);
             chunkNumber = chunk;
             expIndex = br.ReadUInt16();
             identity = br.ReadInt16();
@@ -374,7 +372,7 @@ namespace ScriptTools
                     temp = br.ReadByte();
                     if (temp == 0) break;
                     scriptString += BitConverter.ToChar(new byte[] { temp, 0 }, 0);
-                } while (temp != (byte)0);
+                } while (temp != 0);
             }
             else if (expType == (int)syntaxType.SE_SCRIPT_NAME)
             {

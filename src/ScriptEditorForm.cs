@@ -1787,8 +1787,7 @@ namespace ScriptTools
                 {
                     if (ScriptListForm.scripts[i].ChunkNumber >= start)
                     {
-                        int offset = ScriptOffsetInfo.ScriptsOffset + ScriptListForm.scripts[i].EntryNumber * 40 + 36;
-                        BW.BaseStream.Position = offset;
+                        BW.BaseStream.Position = ScriptOffsetInfo.ScriptsOffset + ScriptListForm.scripts[i].EntryNumber * 40 + 36;
                         int newChunkNum = ScriptListForm.scripts[i].ChunkNumber + (offsetDiff / 20);
                         ScriptListForm.scripts[i].ChunkNumber = newChunkNum;
 						ushort newIndexNum = (ushort)ScriptListForm.scripts[i].ExpressionIndex;
@@ -1812,8 +1811,7 @@ namespace ScriptTools
                 {
                     if (ScriptListForm.globals[i].ChunkNumber >= start)
                     {
-                        int offset = ScriptOffsetInfo.GlobalsStart + i * 40 + 36;
-                        BW.BaseStream.Position = offset;
+                        BW.BaseStream.Position = ScriptOffsetInfo.GlobalsStart + i * 40 + 36;
                         int newChunkNum = ScriptListForm.globals[i].ChunkNumber + (offsetDiff / 20);
                         ScriptListForm.globals[i].ChunkNumber = newChunkNum;
 						ushort newIndexNum = (ushort)ScriptListForm.globals[i].ExpressionIndex;

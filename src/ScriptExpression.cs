@@ -46,8 +46,7 @@ namespace ScriptTools
         public ScriptExpression(int chunk)
         {
             System.IO.BinaryReader reader = Maps.map[0].BR;
-            int start = ScriptOffsetInfo.ScriptSyntaxDataStart + (chunk * 20);
-            reader.BaseStream.Position = start;
+            reader.BaseStream.Position = ScriptOffsetInfo.ScriptSyntaxDataStart + (chunk * 20);
             ChunkNumber = chunk;
             ExpressionIndex = reader.ReadUInt16();
             Identity = reader.ReadInt16();
