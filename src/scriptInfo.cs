@@ -260,9 +260,9 @@ namespace ScriptTools
                 if (type == 13) { fileOffset = 0x108; span = 0x44; }
                 else { fileOffset = 0x1F0; span = 0x24; }
                 br.BaseStream.Position = meta.offset + fileOffset;
-                int snds = br.ReadInt32();
+                int count = br.ReadInt32();
                 br.BaseStream.Position = br.ReadUInt32() - map.SecondaryMagic;
-                for (int i = 0; i < snds; i++)
+                for (int i = 0; i < count; i++)
                 {
                     byte[] toInt32 = new Byte[4];
                     // Only 2 bytes are read into a 4-byte buffer whose top bytes stay zero, so the
@@ -492,10 +492,10 @@ namespace ScriptTools
                 }
                 br.BaseStream.Position = meta.offset + 0x160;
                 total = br.ReadInt32();
-                long total2 = br.ReadUInt32() - map.SecondaryMagic;
+                long squadStart = br.ReadUInt32() - map.SecondaryMagic;
                 try
                 {
-                    br.BaseStream.Position = total2;
+                    br.BaseStream.Position = squadStart;
                 }
                 catch
                 {
@@ -505,7 +505,7 @@ namespace ScriptTools
                 {
                     // Squads are 0x74 bytes apart. The position is set from the block start each
                     // time because the inner loop moves the stream elsewhere.
-                    br.BaseStream.Position = total2 + i * 0x74;
+                    br.BaseStream.Position = squadStart + i * 0x74;
                     string name = "";
                     for (int j = 0; j < 32; j++)
                     {
@@ -521,12 +521,12 @@ namespace ScriptTools
                     // The variant count sits 72 bytes into the squad record, and its pointer
                     // follows it.
                     br.BaseStream.Position += 40;
-                    int total3 = br.ReadInt32();
-                    if (total3 > 0)
+                    int variantCount = br.ReadInt32();
+                    if (variantCount > 0)
                     {
                         br.BaseStream.Position = br.ReadUInt32() - map.SecondaryMagic;
                     }
-                    for (int j = 0; j < total3; j++)
+                    for (int j = 0; j < variantCount; j++)
                     {
                         byte[] toInt32 = new Byte[4];
                         for (int k = 0; k < 2; k++)
@@ -612,12 +612,12 @@ namespace ScriptTools
                         name += newChar;
                     }
                     Items.Add(new dropdownValue(name, (byte)i, 0, 0, 0xC0));
-                    int total2 = br.ReadInt32();
-                    if (total2 > 0)
+                    int subCount = br.ReadInt32();
+                    if (subCount > 0)
                     {
                         br.BaseStream.Position = br.ReadUInt32() - map.SecondaryMagic;
                     }
-                    for (int j = 0; j < total2; j++)
+                    for (int j = 0; j < subCount; j++)
                     {
                         string subName = "";
                         for (int k = 0; k < 32; k++)
