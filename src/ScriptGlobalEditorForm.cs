@@ -35,10 +35,10 @@ namespace ScriptTools
             {
 
                 var fullString = ScriptEditorForm.DecompileGlobal(ScriptListForm.globals[i]);
-                var indexA = fullString.IndexOf(' ');
-                indexA = fullString.IndexOf(' ', indexA + 1);
-                indexA = fullString.IndexOf(' ', indexA + 1);
-                var sourceCode = fullString.Substring(indexA + 1, fullString.Length - indexA - 2);
+                var start = fullString.IndexOf(' ');
+                start = fullString.IndexOf(' ', start + 1);
+                start = fullString.IndexOf(' ', start + 1);
+                var sourceCode = fullString.Substring(start + 1, fullString.Length - start - 2);
 
                 globalGrid.Rows[i].SetValues(ScriptListForm.globals[i].Name, ScriptValueTypes.Names[ScriptListForm.globals[i].Type], sourceCode);
                 // The row keeps its global's number for the edit handler, since sorting the grid
