@@ -293,15 +293,15 @@ namespace ScriptTools
                 data = r.ReadToEnd();
             }
 
-            int ntb = 0;
+            int pos = 0;
 
-            int id = data.IndexOf('\n');
+            int end = data.IndexOf('\n');
 
-            while (id >= 0)
+            while (end >= 0)
             {
                 // Each line holds tab-separated id, return type, name and then parameter types;
                 // empty fields are dropped, so doubled tabs do not shift columns.
-                string[] fields = data.Substring(ntb, id - ntb).Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] fields = data.Substring(pos, end - pos).Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // Reading stops at the first line with fewer than three fields, and any text after
                 // the last newline is never read.
@@ -317,8 +317,8 @@ namespace ScriptTools
 
                 ScriptDatabaseInfo.Add(new ScriptDatabaseInfo() { Identity = Identity, Name = Name, ReturnType = ReturnType, Parameters = args });
 
-                ntb = id + 1;
-                id = data.IndexOf('\n', ntb);
+                pos = end + 1;
+                end = data.IndexOf('\n', pos);
             }
 
             if (r != null)
