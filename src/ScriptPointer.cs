@@ -9,7 +9,7 @@ namespace ScriptTools
         public ScriptPointer(int chunk)
         {
             ChunkNumber = chunk;
-            // Worked numbers: chunk 10 gives 58237, and chunk 8000 gives 66227, which wraps to
+            // For example, chunk 10 gives 58237, and chunk 8000 gives 66227, which wraps to
             // 691.
             ExpressionIndex = (uint)(58227 + chunk);
             if (ExpressionIndex >= 65536)
